@@ -304,4 +304,14 @@ namespace FuncLib {
         }
         #endregion
     }
+
+    /// <summary>
+    /// Time zone of a computer as WMI's Win32_TimeZone reports it.
+    /// </summary>
+    public class TimeZoneInfo {
+        public string Description { get; set; }
+
+        /// <summary>Offset from UTC in minutes.</summary>
+        public int Bias { get; set; }
+    }
 }

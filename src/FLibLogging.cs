@@ -8,6 +8,8 @@ using System.Text;
 
 namespace FuncLib;
 
+public delegate void LoggedEventHandler(string message, string stacktrace, FLibErrorLevels level);
+
 public sealed class FLibLogging
 {
     private readonly FLibProvider m_flibProvider;

@@ -5,8 +5,6 @@ using System.Management;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using System.Web;
-using FuncLib.Net;
-using FuncLib.Security;
 using System.Linq;
 using System.Diagnostics;
 using System.Diagnostics.Eventing.Reader;

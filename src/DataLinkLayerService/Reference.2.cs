@@ -362,4 +362,401 @@ namespace FuncLib.DataLinkLayerService {
             this.GetWMIDataSetResult = GetWMIDataSetResult;
         }
     }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ExecuteNonQuery0", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class ExecuteNonQuery0Request {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public DatabaseConnection DatabaseConnection;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string SQLCommand;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=2)]
+        public int SQLTimeout;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=3)]
+        public bool UseTransaction;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=4)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string AccessToken;
+        
+        /// <remarks/>
+        public ExecuteNonQuery0Request() {
+        }
+        
+        /// <remarks/>
+        public ExecuteNonQuery0Request(DatabaseConnection DatabaseConnection, string SQLCommand, int SQLTimeout, bool UseTransaction, string AccessToken) {
+            this.DatabaseConnection = DatabaseConnection;
+            this.SQLCommand = SQLCommand;
+            this.SQLTimeout = SQLTimeout;
+            this.UseTransaction = UseTransaction;
+            this.AccessToken = AccessToken;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ExecuteNonQuery0Response", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class ExecuteNonQuery0Response {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        public int ExecuteNonQuery0Result;
+        
+        /// <remarks/>
+        public ExecuteNonQuery0Response() {
+        }
+        
+        /// <remarks/>
+        public ExecuteNonQuery0Response(int ExecuteNonQuery0Result) {
+            this.ExecuteNonQuery0Result = ExecuteNonQuery0Result;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ExecuteNonQuery1Response", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class ExecuteNonQuery1Response {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        public int ExecuteNonQuery1Result;
+        
+        /// <remarks/>
+        public ExecuteNonQuery1Response() {
+        }
+        
+        /// <remarks/>
+        public ExecuteNonQuery1Response(int ExecuteNonQuery1Result) {
+            this.ExecuteNonQuery1Result = ExecuteNonQuery1Result;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ExecuteScalar0", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class ExecuteScalar0Request {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public DatabaseConnection DatabaseConnection;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string SQLCommand;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=2)]
+        public int SQLTimeout;
+        
+        /// <remarks/>
+        public ExecuteScalar0Request() {
+        }
+        
+        /// <remarks/>
+        public ExecuteScalar0Request(DatabaseConnection DatabaseConnection, string SQLCommand, int SQLTimeout) {
+            this.DatabaseConnection = DatabaseConnection;
+            this.SQLCommand = SQLCommand;
+            this.SQLTimeout = SQLTimeout;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ExecuteScalar0Response", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class ExecuteScalar0Response {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string ExecuteScalar0Result;
+        
+        /// <remarks/>
+        public ExecuteScalar0Response() {
+        }
+        
+        /// <remarks/>
+        public ExecuteScalar0Response(string ExecuteScalar0Result) {
+            this.ExecuteScalar0Result = ExecuteScalar0Result;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ExecuteScalar1", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class ExecuteScalar1Request {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string DatabaseConnectionName;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string SQLCommand;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=2)]
+        public int SQLTimeout;
+        
+        /// <remarks/>
+        public ExecuteScalar1Request() {
+        }
+        
+        /// <remarks/>
+        public ExecuteScalar1Request(string DatabaseConnectionName, string SQLCommand, int SQLTimeout) {
+            this.DatabaseConnectionName = DatabaseConnectionName;
+            this.SQLCommand = SQLCommand;
+            this.SQLTimeout = SQLTimeout;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="ExecuteScalar1Response", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class ExecuteScalar1Response {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string ExecuteScalar1Result;
+        
+        /// <remarks/>
+        public ExecuteScalar1Response() {
+        }
+        
+        /// <remarks/>
+        public ExecuteScalar1Response(string ExecuteScalar1Result) {
+            this.ExecuteScalar1Result = ExecuteScalar1Result;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetCompressedDataSet0", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetCompressedDataSet0Request {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
+        [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://schemas.datacontract.org/2004/07/DataLinkLayer")]
+        public DataSetProperties[] DataSetPropertiesList;
+        
+        /// <remarks/>
+        public GetCompressedDataSet0Request() {
+        }
+        
+        /// <remarks/>
+        public GetCompressedDataSet0Request(DataSetProperties[] DataSetPropertiesList) {
+            this.DataSetPropertiesList = DataSetPropertiesList;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetCompressedDataSet0Response", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetCompressedDataSet0Response {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public byte[] GetCompressedDataSet0Result;
+        
+        /// <remarks/>
+        public GetCompressedDataSet0Response() {
+        }
+        
+        /// <remarks/>
+        public GetCompressedDataSet0Response(byte[] GetCompressedDataSet0Result) {
+            this.GetCompressedDataSet0Result = GetCompressedDataSet0Result;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetCompressedDataSet1", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetCompressedDataSet1Request {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public DatabaseConnection DatabaseConnection;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string DatabaseQuery;
+        
+        /// <remarks/>
+        public GetCompressedDataSet1Request() {
+        }
+        
+        /// <remarks/>
+        public GetCompressedDataSet1Request(DatabaseConnection DatabaseConnection, string DatabaseQuery) {
+            this.DatabaseConnection = DatabaseConnection;
+            this.DatabaseQuery = DatabaseQuery;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetCompressedDataSet1Response", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetCompressedDataSet1Response {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public byte[] GetCompressedDataSet1Result;
+        
+        /// <remarks/>
+        public GetCompressedDataSet1Response() {
+        }
+        
+        /// <remarks/>
+        public GetCompressedDataSet1Response(byte[] GetCompressedDataSet1Result) {
+            this.GetCompressedDataSet1Result = GetCompressedDataSet1Result;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetCompressedDataSet2", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetCompressedDataSet2Request {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string DatabaseConnectionName;
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=1)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string DatabaseQuery;
+        
+        /// <remarks/>
+        public GetCompressedDataSet2Request() {
+        }
+        
+        /// <remarks/>
+        public GetCompressedDataSet2Request(string DatabaseConnectionName, string DatabaseQuery) {
+            this.DatabaseConnectionName = DatabaseConnectionName;
+            this.DatabaseQuery = DatabaseQuery;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetCompressedDataSet2Response", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetCompressedDataSet2Response {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public byte[] GetCompressedDataSet2Result;
+        
+        /// <remarks/>
+        public GetCompressedDataSet2Response() {
+        }
+        
+        /// <remarks/>
+        public GetCompressedDataSet2Response(byte[] GetCompressedDataSet2Result) {
+            this.GetCompressedDataSet2Result = GetCompressedDataSet2Result;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetDatabaseConnection", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetDatabaseConnectionRequest {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public string Name;
+        
+        /// <remarks/>
+        public GetDatabaseConnectionRequest() {
+        }
+        
+        /// <remarks/>
+        public GetDatabaseConnectionRequest(string Name) {
+            this.Name = Name;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetDatabaseConnectionResponse", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetDatabaseConnectionResponse {
+        
+        /// <remarks/>
+        [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://localhost/datalinklayer/", Order=0)]
+        [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
+        public DatabaseConnection GetDatabaseConnectionResult;
+        
+        /// <remarks/>
+        public GetDatabaseConnectionResponse() {
+        }
+        
+        /// <remarks/>
+        public GetDatabaseConnectionResponse(DatabaseConnection GetDatabaseConnectionResult) {
+            this.GetDatabaseConnectionResult = GetDatabaseConnectionResult;
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ServiceModel.MessageContractAttribute(WrapperName="GetDatabaseConnections", WrapperNamespace="http://localhost/datalinklayer/", IsWrapped=true)]
+    public partial class GetDatabaseConnectionsRequest {
+        
+        /// <remarks/>
+        public GetDatabaseConnectionsRequest() {
+        }
+    }
 }

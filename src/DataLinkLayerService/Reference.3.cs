@@ -81,44 +81,6 @@ namespace FuncLib.DataLinkLayerService {
     
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.0.0.0"), System.Diagnostics.DebuggerStepThroughAttribute(), System.ComponentModel.DesignerCategoryAttribute("code"), System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    public partial class AddDatabaseConnection1Request {
-        
-        /// <remarks/>
-        public FuncLib.DataLinkLayerService.DatabaseTypes DatabaseType;
-        
-        /// <remarks/>
-        public string Name;
-        
-        /// <remarks/>
-        public string DatabaseConnectionString;
-        
-        public AddDatabaseConnection1Request() {
-        }
-        
-        public AddDatabaseConnection1Request(FuncLib.DataLinkLayerService.DatabaseTypes DatabaseType, string Name, string DatabaseConnectionString) {
-            this.DatabaseType = DatabaseType;
-            this.Name = Name;
-            this.DatabaseConnectionString = DatabaseConnectionString;
-        }
-    }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.0.0.0"), System.Diagnostics.DebuggerStepThroughAttribute(), System.ComponentModel.DesignerCategoryAttribute("code"), System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
-    public partial class AddDatabaseConnection1Response {
-        
-        /// <remarks/>
-        public bool AddDatabaseConnection1Result;
-        
-        public AddDatabaseConnection1Response() {
-        }
-        
-        public AddDatabaseConnection1Response(bool AddDatabaseConnection1Result) {
-            this.AddDatabaseConnection1Result = AddDatabaseConnection1Result;
-        }
-    }
-    
-    /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.0.0.0"), System.Diagnostics.DebuggerStepThroughAttribute(), System.ComponentModel.DesignerCategoryAttribute("code"), System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public partial class AddDatabaseConnection0Request {
         
         /// <remarks/>

@@ -56,62 +56,6 @@ namespace FuncLib.DataLinkLayerService {
     }
     
     /// <remarks/>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.0.0.0"), System.Diagnostics.DebuggerStepThroughAttribute(), System.ComponentModel.DesignerCategoryAttribute("code"), System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
-    public partial class DatabaseConnection : object, System.ComponentModel.INotifyPropertyChanged {
-        
-        private DatabaseTypes databaseTypeField;
-        
-        private string nameField;
-        
-        private string databaseConnectionStringField;
-
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Order=0)]
-        public DatabaseTypes DatabaseType {
-            get {
-                return this.databaseTypeField;
-            }
-            set {
-                this.databaseTypeField = value;
-                this.RaisePropertyChanged("DatabaseType");
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Order=1)]
-        public string Name {
-            get {
-                return this.nameField;
-            }
-            set {
-                this.nameField = value;
-                this.RaisePropertyChanged("Name");
-            }
-        }
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute(Order=2)]
-        public string DatabaseConnectionString {
-            get {
-                return this.databaseConnectionStringField;
-            }
-            set {
-                this.databaseConnectionStringField = value;
-                this.RaisePropertyChanged("DatabaseConnectionString");
-            }
-        }
-
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
-
-        protected void RaisePropertyChanged(string propertyName) {
-            System.ComponentModel.PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-            if ((propertyChanged != null)) {
-                propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
-            }
-        }
-    }
-    
-    /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("svcutil", "4.0.0.0"), System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/")]
     public enum DatabaseTypes {
         
@@ -141,7 +85,7 @@ namespace FuncLib.DataLinkLayerService {
         /// <remarks/>
         [System.Xml.Serialization.XmlArrayAttribute("DatabaseConnections", Order=0)]
         [System.Xml.Serialization.XmlArrayItemAttribute("DatabaseConnection", IsNullable=false)]
-        public DatabaseConnection[] DatabaseConnections1 {
+        public DatabaseConnection[] DatabaseConnectionList {
             get {
                 return this.databaseConnectionsField;
             }
