@@ -304,14 +304,17 @@ namespace FuncLib
         }
 
         /// <summary>
-        /// Binder that only accepts a DataSet (or a typed DataSet) and its extended properties.
+        /// Binder that only accepts a DataSet (or a typed DataSet) and what a DataSet's own
+        /// serialization writes: System.Data types, the collections and version it keeps its
+        /// state in, and value types of mscorlib for column values (Guid, TimeSpan, ...).
         /// </summary>
         private sealed class DataSetBinder : SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
                 Type type = Type.GetType(typeName + ", " + assemblyName, false);
-                if ((type != null) && (typeof(DataSet).IsAssignableFrom(type) || (type == typeof(PropertyCollection))))
+                if ((type != null) && (typeof(DataSet).IsAssignableFrom(type) || (type.Assembly == typeof(DataSet).Assembly) || (type == typeof(System.Collections.ArrayList)) || (type == typeof(System.Collections.BitArray))
+                    || (type == typeof(System.Collections.Hashtable)) || (type == typeof(Version)) || (type.IsValueType && type.Assembly == typeof(object).Assembly)))
                     return type;
                 throw new SerializationException("Unexpected type in compressed data: " + typeName);
             }

@@ -19,7 +19,7 @@ namespace FuncLib
                 outputValue += stringToConcat + "; ";
             }
 
-            return outputValue.Trim().TrimEnd(',');
+            return outputValue.Trim().TrimEnd(';');
         }
     }
 }

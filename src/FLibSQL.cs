@@ -749,14 +749,12 @@ namespace FuncLib
 
                     if (i < m_columnList.Count - 1)
                     {
-                        // GetValue has already quoted and escaped the value, and the quotes are
-                        // doubled once more here. For example, the value a gives ''a'' rather than
-                        // 'a'. This output is not the text Get produces.
-                        stringBuilder.Append(Col.Name + " = " + GetValue(Col.Value).Replace("'", "''") + ", " + Environment.NewLine);
+                        // GetValue has already quoted and escaped the value, as Get writes it.
+                        stringBuilder.Append(Col.Name + " = " + GetValue(Col.Value) + ", " + Environment.NewLine);
                     }
                     else
                     {
-                        stringBuilder.Append(Col.Name + " = " + GetValue(Col.Value).Replace("'", "''"));
+                        stringBuilder.Append(Col.Name + " = " + GetValue(Col.Value));
                     }
                 }
 

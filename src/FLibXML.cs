@@ -631,11 +631,12 @@ namespace FuncLib
                 if (CData == false)
                 {
 
-                    // An empty value is applied by removing the node and appending a fresh empty
-                    // element with the same name at the end of the parent. Its attributes,
-                    // children and position are lost. The path is then reselected, so a positional
-                    // path may now resolve to a different node.
-                    if (string.IsNullOrEmpty(xNodeValue))
+                    // An empty value with no attributes to set is applied by removing the node and
+                    // appending a fresh empty element with the same name at the end of the parent.
+                    // Its attributes, children and position are lost. The path is then reselected,
+                    // so a positional path may now resolve to a different node. With attributes
+                    // given, the node keeps its content and only its attributes change below.
+                    if (string.IsNullOrEmpty(xNodeValue) && (xNodeAttributes == null || xNodeAttributes.Length == 0))
                     {
                         // Handle empty nodes
 
@@ -652,7 +653,7 @@ namespace FuncLib
                             return false;
                         }
                     }
-                    else
+                    else if (!string.IsNullOrEmpty(xNodeValue))
                     {
 
                         xEdit.InnerText = xNodeValue;
