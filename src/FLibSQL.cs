@@ -874,7 +874,7 @@ namespace FuncLib
                 // produces invalid SQL.
                 if (FLibValidation.IsString(this.Where))
                 {
-                    if (!this.Where.ToUpper().StartsWith("WHERE"))
+                    if (!this.Where.TrimStart().ToUpper().StartsWith("WHERE"))
                     {
                         // The property itself is rewritten, so a second call to Get sees a value
                         // that already starts with WHERE and does not add it again.
@@ -892,7 +892,7 @@ namespace FuncLib
 
                 if (FLibValidation.IsString(this.OrderBy))
                 {
-                    if (!this.OrderBy.ToUpper().StartsWith("ORDER BY"))
+                    if (!this.OrderBy.TrimStart().ToUpper().StartsWith("ORDER BY"))
                     {
                         this.OrderBy = " ORDER BY " + this.OrderBy;
                     }
