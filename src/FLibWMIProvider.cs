@@ -76,6 +76,7 @@ namespace FuncLib
             m_flibProvider = funcLibProvider;
 
             Connect(managementScope);
+            this.CurrentManagementScope = managementScope;
         }
 
         public FLibWMIProvider(FLibProvider funcLibProvider, string NameSpace, string UserName, string Password, bool useKerberosAuthentication)

@@ -514,7 +514,11 @@ namespace FuncLib
 		{
 			RegistryValueType = RegistryValueType.ToUpper();
 			string result = string.Empty;
-			if (RegistryValueType == "DWORD")
+			if (RegistryValueType == "STRING")
+			{
+				result = "GetStringValue";
+			}
+			else if (RegistryValueType == "DWORD")
 			{
 				result = "GetDWORDValue";
 			}
@@ -585,11 +589,11 @@ namespace FuncLib
 			ManagementBaseObject managementBaseObject = m_stdRegProv.InvokeMethod(getGetInvokeMethodName, methodParameters, null);
 			if (managementBaseObject != null && (uint)managementBaseObject["ReturnValue"] == 0)
 			{
-				if (RegistryValueType == "STRING")
+				if (RegistryValueType == "STRING" || RegistryValueType == "EXPANDED_STRING")
 				{
 					result = managementBaseObject["sValue"].ToString();
 				}
-				else if (RegistryValueType == "QWORD" || RegistryValueType == "EXPANDED_STRING" || RegistryValueType == "DWORD")
+				else if (RegistryValueType == "QWORD" || RegistryValueType == "DWORD")
 				{
 					// Some providers return array-typed values. These are joined with ", " and any
 					// trailing separator is removed.
@@ -618,7 +622,8 @@ namespace FuncLib
 		{
 			bool result = false;
 			uint registryHive = GetRegistryHive(Hive);
-			string getGetInvokeMethodName = GetGetInvokeMethodName(RegistryValueType);
+			// The Set method of a type is its Get method's name with Set in place of Get.
+			string getGetInvokeMethodName = "Set" + GetGetInvokeMethodName(RegistryValueType).Substring(3);
 			ManagementBaseObject methodParameters = m_stdRegProv.GetMethodParameters(getGetInvokeMethodName);
 			methodParameters["hDefKey"] = registryHive;
 			methodParameters["sSubKeyName"] = RegistryPath;
