@@ -225,11 +225,10 @@ namespace FuncLib {
       try {
         // The object is removed only if the entry at this path is found. A missing entry still
         // logs and returns true.
-        if (this.Exists(this.GetOUPath(CN, FLibOUType))) {
+        if (this.Exists(this.GetOUPath(FLibOUType).Replace("LDAP://", "LDAP://CN=" + CN + ","))) {
           DirectoryEntry directoryEntry = new DirectoryEntry(this.GetOUPath(FLibOUType));
 
-          // Children.Find is searched under the OU path built without CN, whereas the existence
-          // check above used the path built with CN.
+          // The existence check above and Children.Find both look for CN=<CN> in the OU.
           DirectoryEntry child = directoryEntry.Children.Find("CN=" + CN);
           if (child != null) {
             directoryEntry.Children.Remove(child);
@@ -531,7 +530,9 @@ namespace FuncLib {
         var ldapPath = this.GetLDAPPath(LDAPName, FLibLDAPType);
 
         if (ldapPath.Trim().Length > 0) {
-          str = ldapPath.Substring(ldapPath.LastIndexOf("=") + 1).Trim();
+          // The distinguished name is the path without LDAP:// and without a server/ part.
+          str = ldapPath.Substring("LDAP://".Length);
+          str = str.Substring(str.IndexOf('/') + 1).Trim();
         }
 
         this.m_flibProvider.Logging.LogInfo(currentMethod, new string[2]
