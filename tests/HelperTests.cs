@@ -20,7 +20,7 @@ namespace FuncLib.Tests
         }
 
         [Fact]
-        public void HelpersCountHashAndCreateIds()
+        public void HelpersCountAndCreateIds()
         {
             Assert.Equal(3, FLibHelper.OccurencesOfChar("Banana", 'a'));
             Assert.Equal(1, FLibHelper.OccurencesOfChar("Banana", 'B'));
