@@ -26,7 +26,7 @@ namespace System.DirectoryServices
         public DirectoryServicesCOMException(string message) : base(message) { }
     }
 
-    public class PropertyValueCollection : IEnumerable
+    public class PropertyValueCollection
     {
         internal readonly List<object> Values = new List<object>();
 
@@ -44,15 +44,11 @@ namespace System.DirectoryServices
 
         public int Count { get { return Values.Count; } }
 
-        public object this[int index] { get { return Values[index]; } }
-
         public int Add(object value)
         {
             Values.Add(value);
             return Values.Count - 1;
         }
-
-        public IEnumerator GetEnumerator() { return Values.GetEnumerator(); }
     }
 
     public class PropertyCollection

@@ -431,11 +431,11 @@ namespace System.Management
         private static List<KeyValuePair<string, string>> Conditions(string text, string separator)
         {
             var conditions = new List<KeyValuePair<string, string>>();
-            var pattern = @"\G\s*(?<p>\w+)\s*=\s*(?:'(?<v>(?:\\.|[^'\\])*)'|""(?<v>(?:\\.|[^""\\])*)""|(?<v>[^\s,']+))\s*(?:" + separator + @"|$)";
+            var pattern = new Regex(@"\G\s*(?<p>\w+)\s*=\s*(?:'(?<v>(?:\\.|[^'\\])*)'|""(?<v>(?:\\.|[^""\\])*)""|(?<v>[^\s,']+))\s*(?:" + separator + @"|$)", RegexOptions.IgnoreCase);
             int position = 0;
             while (position < text.Length)
             {
-                var match = new Regex(pattern, RegexOptions.IgnoreCase).Match(text, position);
+                var match = pattern.Match(text, position);
                 if (!match.Success || match.Length == 0)
                     throw new ManagementException("Invalid query");
                 conditions.Add(new KeyValuePair<string, string>(match.Groups["p"].Value, Regex.Replace(match.Groups["v"].Value, @"\\(.)", "$1")));
