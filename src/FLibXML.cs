@@ -686,7 +686,8 @@ namespace FuncLib
 
                 if (CData == true)
                 {
-                    // Append the CDATA Section
+                    // Replace the content with the CDATA Section
+                    xEdit.InnerXml = string.Empty;
                     xEdit.AppendChild(xDoc.CreateCDataSection(xNodeValue));
                 }
 

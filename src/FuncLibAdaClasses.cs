@@ -507,7 +507,7 @@ namespace FuncLib
 		}
 
 		/// <summary>
-		/// Accepts DWORD, QWORD, BINARY and EXPANDED_STRING, in any case; anything else throws. A
+		/// Accepts STRING, DWORD, QWORD, BINARY and EXPANDED_STRING, in any case; anything else throws. A
 		/// null type throws from ToUpper.
 		/// </summary>
 		private static string GetGetInvokeMethodName(string RegistryValueType)
@@ -622,6 +622,7 @@ namespace FuncLib
 		{
 			bool result = false;
 			uint registryHive = GetRegistryHive(Hive);
+			RegistryValueType = RegistryValueType.ToUpper();
 			// The Set method of a type is its Get method's name with Set in place of Get.
 			string getGetInvokeMethodName = "Set" + GetGetInvokeMethodName(RegistryValueType).Substring(3);
 			ManagementBaseObject methodParameters = m_stdRegProv.GetMethodParameters(getGetInvokeMethodName);
@@ -633,6 +634,10 @@ namespace FuncLib
 				// Convert.ToUInt32 throws on text that is not numeric or is out of range for uint,
 				// before any WMI call is made.
 				methodParameters["uValue"] = Convert.ToUInt32(RegistryValue);
+			}
+			else if (RegistryValueType == "QWORD")
+			{
+				methodParameters["uValue"] = Convert.ToUInt64(RegistryValue);
 			}
 			else
 			{

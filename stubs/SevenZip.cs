@@ -75,6 +75,9 @@ namespace SevenZip.Compression.LZMA
 
         public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
         {
+            // As the SDK's decoder, an output size of 0 decodes nothing.
+            if (outSize == 0)
+                return;
             using (var decoder = new LzmaStream(m_properties, inStream, inSize, outSize))
             {
                 decoder.CopyTo(outStream);

@@ -31,6 +31,7 @@ namespace FuncLib.Tests
             var compressed = FLibCompression.Compress7zip(bytes);
             Assert.True(compressed.Length < bytes.Length / 4);
             Assert.Equal(bytes, FLibCompression.Decompress7zip(compressed));
+            Assert.Empty(FLibCompression.Decompress7zip(FLibCompression.Compress7zip(new byte[0])));
         }
 
         private static readonly Guid DiskId = Guid.NewGuid();

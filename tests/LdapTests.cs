@@ -21,6 +21,9 @@ namespace FuncLib.Tests
             Assert.False(ldap.CreateGroup((FLibLDAPGroupTypes)7, "Other", "Unknown", FLibOUTypes.Groups));
             Assert.True(ldap.AddUserToGroup("jdoe", "Admins"));
             Assert.False(ldap.AddUserToGroup("nobody", "Admins"));
+            // As in AD, an existing member or account is not added again.
+            Assert.False(ldap.AddUserToGroup("jdoe", "Admins"));
+            Assert.False(ldap.CreateAccount("jdoe", "Secret#1", "Again", FLibOUTypes.Users));
 
             var user = new System.DirectoryServices.DirectoryEntry("LDAP://CN=jdoe,OU=Users," + Site);
             // 0x222 with ACCOUNTDISABLE, PASSWD_CANT_CHANGE and DONT_EXPIRE_PASSWORD toggled.
@@ -33,6 +36,7 @@ namespace FuncLib.Tests
 
             Assert.True(ldap.DeleteObject(FLibOUTypes.Users, "jdoe"));
             Assert.False(ldap.Exists("LDAP://CN=jdoe,OU=Users," + Site));
+            Assert.Null(new System.DirectoryServices.DirectoryEntry("LDAP://CN=Admins,OU=Groups," + Site).Properties["member"].Value);
             Assert.True(ldap.DeleteObject(FLibOUTypes.Users, "jdoe"));
             Assert.False(ldap.CreateAccount("x", "y", "z", (FLibOUTypes)9));
         }

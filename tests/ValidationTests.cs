@@ -31,6 +31,7 @@ namespace FuncLib.Tests
             Assert.False(FLibValidation.IsMACAddress("001A2B3C4D5E"));
 
             Assert.True(FLibValidation.IsMailAddress("first.last@example.com"));
+            Assert.True(FLibValidation.IsMailAddress("Jane.Doe@Example.org"));
             Assert.False(FLibValidation.IsMailAddress("first..last@example.com"));
             Assert.False(FLibValidation.IsMailAddress("nobody"));
 

@@ -110,6 +110,9 @@ namespace FuncLib.Tests
             inParams["StartMode"] = "Automatic";
             Assert.Equal(0u, FLibWMIProvider.ExecuteMethod(service, "ChangeStartMode", inParams)["ReturnValue"]);
             Assert.Equal("Auto", wmi.GetValue("SELECT StartMode FROM Win32_Service WHERE Name='FuncLibMethodSvc'", "StartMode"));
+            inParams["StartMode"] = "Sometimes";
+            Assert.Equal(21u, FLibWMIProvider.ExecuteMethod(service, "ChangeStartMode", inParams)["ReturnValue"]);
+            Assert.Equal("Auto", wmi.GetValue("SELECT StartMode FROM Win32_Service WHERE Name='FuncLibMethodSvc'", "StartMode"));
             Assert.Null(FLibWMIProvider.ExecuteMethod(null, "StartService"));
 
             var registry = new FLibWMIProvider(TestProvider.Create(), @"root\default");
@@ -127,6 +130,7 @@ namespace FuncLib.Tests
             var wmi = Provider();
             Assert.Equal(0, wmi.Ping(Machine));
             Assert.NotEqual(0, wmi.Ping("no-such-host.invalid"));
+            Assert.NotEqual(0, wmi.Ping(string.Empty));
         }
 
         internal static void StoreService(FLibWMIProvider wmi, string name, string state)
@@ -149,12 +153,16 @@ namespace FuncLib.Tests
             Assert.Equal((int)System.TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes, zone.Bias);
             Assert.Equal(@"\\" + Machine + @"\C$\WINDOWS", computer.GetWindowsDirectory());
             Assert.False(computer.IsPartOfDomain());
+            // A computer that does not resolve cannot be reached.
+            Assert.Null(computer.GetTimeZoneInfo("FARAWAY-PC").Description);
+            Assert.Equal(string.Empty, computer.GetWindowsDirectory("FARAWAY-PC"));
+            Assert.Equal(string.Empty, computer.GetWindowsDirectory(string.Empty));
 
             ManagementObject member = Provider().GetManagementClass("Win32_ComputerSystem").CreateInstance();
-            member["Name"] = "DOMAINPC";
+            member["Name"] = "localhost";
             member["PartOfDomain"] = true;
             member.Put();
-            Assert.True(computer.IsPartOfDomain(@"\\DOMAINPC"));
+            Assert.True(computer.IsPartOfDomain(@"\\localhost"));
             Assert.False(computer.IsPartOfDomain("UNKNOWNPC"));
         }
 
@@ -195,15 +203,20 @@ namespace FuncLib.Tests
             var registry = new FLibStdRegProvider(TestProvider.Create(), Machine);
 
             Assert.True(registry.SetRegistryValue("HKEY_CURRENT_USER", path, "Name", "STRING", "server01"));
-            Assert.True(registry.SetRegistryValue("HKEY_CURRENT_USER", path, "Count", "DWORD", "42"));
+            Assert.True(registry.SetRegistryValue("HKEY_CURRENT_USER", path, "Count", "dword", "42"));
             Assert.True(registry.SetRegistryValue("HKEY_CURRENT_USER", path, "Home", "EXPANDED_STRING", "%HOME%/funclib"));
             Assert.Equal("server01", registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Name", "string"));
             Assert.Equal("42", registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Count", "DWORD"));
             Assert.Equal("%HOME%/funclib", registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Home", "EXPANDED_STRING"));
             Assert.Equal(42, Registry.CurrentUser.OpenSubKey(path).GetValue("Count"));
 
-            Registry.CurrentUser.OpenSubKey(path, true).SetValue("Big", 5000000000L, RegistryValueKind.QWord);
+            Assert.True(registry.SetRegistryValue("HKEY_CURRENT_USER", path, "Big", "QWORD", "5000000000"));
+            Assert.Equal(5000000000L, Registry.CurrentUser.OpenSubKey(path).GetValue("Big"));
             Assert.Equal("5000000000", registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Big", "QWORD"));
+            // A value of another type, or a missing value parameter, is refused as WMI does.
+            Assert.Equal(string.Empty, registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Count", "STRING"));
+            Assert.Equal(string.Empty, registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Name", "DWORD"));
+            Assert.False(registry.SetRegistryValue("HKEY_CURRENT_USER", path, "Blob", "BINARY", "01"));
 
             Assert.Equal(new[] { "Big", "Count", "Home", "Name" }, registry.EnumRegistryValueNames("HKEY_CURRENT_USER", path).OrderBy(n => n));
             Assert.True(registry.DeleteRegistryValue("HKEY_CURRENT_USER", path, "Name"));

@@ -58,6 +58,9 @@ namespace FuncLib.Tests
 
             Assert.True(FLibXML.XMLNodeModify(ref document, "/computers/computer[3]", "<raw>", true));
             Assert.Equal("<raw>", FLibXML.XMLNodeGetInnerText(ref document, "/computers/computer[3]"));
+            // CDATA replaces the content too.
+            Assert.True(FLibXML.XMLNodeModify(ref document, "/computers/computer[3]", "<new>", true));
+            Assert.Equal("<computer><![CDATA[<new>]]></computer>", document.SelectSingleNode("/computers/computer[3]").OuterXml);
             Assert.False(FLibXML.XMLNodeModify(ref document, "/computers/none", "x"));
 
             Assert.True(FLibXML.XMLElementAdd(ref document, "/computers", "disk", "<size>5</size>"));

@@ -8,6 +8,8 @@
 // served. Filters take &, |, !, equality, presence and * wildcards, case-insensitive as AD is.
 // New users get objectClass user, objectCategory person, userAccountControl 0x222 and an
 // objectSid under the domain SID. What CommitChanges writes is kept for the life of the process.
+// As in AD, a new object whose DN exists and a member that a group holds already fail with
+// "The object already exists", and a deleted object leaves every group's member list.
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -469,6 +471,9 @@ namespace System.DirectoryServices
         {
             string dn = Normalize(entry.DistinguishedName);
             var stored = Find(dn);
+            var members = properties["member"].Values.Select(member => Normalize(Convert.ToString(member))).ToList();
+            if ((stored != null && entry.IsNew) || members.Distinct(StringComparer.OrdinalIgnoreCase).Count() < members.Count)
+                throw new DirectoryServicesCOMException("The object already exists.");
             if (stored == null)
             {
                 if (!entry.IsNew)
@@ -525,6 +530,8 @@ namespace System.DirectoryServices
                 throw new DirectoryServicesCOMException("The operation cannot be performed because child objects exist.");
             if (!Entries.Remove(dn))
                 throw new DirectoryServicesCOMException("There is no such object on the server: " + dn);
+            foreach (var properties in Entries.Values)
+                properties["member"].Values.RemoveAll(member => string.Equals(Normalize(Convert.ToString(member)), dn, StringComparison.OrdinalIgnoreCase));
         }
     }
 }

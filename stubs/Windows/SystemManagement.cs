@@ -1,7 +1,9 @@
 // Stand-in for System.Management (WMI), used off Windows only: WMI is a Windows host service
 // and Mono's System.Management throws NotImplementedException. It holds the types and members
 // FuncLib calls and lets its code run on one in-memory repository of this machine:
-// - every scope path (\\NAME\root\cimv2, root\default, ...) connects to that one repository;
+// - every scope path (\\NAME\root\cimv2, root\default, ...) connects to that one repository,
+//   as long as NAME resolves: an empty name or one that does not resolve fails as WMI's RPC
+//   connection does; a scope connects on first use;
 // - WQL "SELECT * | a, b FROM Class [WHERE Prop = 'value' [AND ...]]" returns the matching
 //   instances, an object path "Class.Key='value'" binds one, Put stores an instance (replacing
 //   the one it was bound to, or one of the same Name), Delete removes it;
@@ -15,7 +17,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using Microsoft.Win32;
 
@@ -142,7 +147,27 @@ namespace System.Management
         public ConnectionOptions Options { get; set; }
         public bool IsConnected { get; private set; }
 
-        public void Connect() { IsConnected = true; }
+        public void Connect()
+        {
+            Reach(Path.Server);
+            IsConnected = true;
+        }
+
+        // A computer whose name is empty or does not resolve cannot be reached.
+        internal static void Reach(string server)
+        {
+            if (server == null || server == ".")
+                return;
+            try
+            {
+                if (server.Length > 0 && Dns.GetHostAddresses(server).Length > 0)
+                    return;
+            }
+            catch (SocketException)
+            {
+            }
+            throw new COMException("The RPC server is unavailable. (Exception from HRESULT: 0x800706BA)", unchecked((int)0x800706BA));
+        }
     }
 
     public class ObjectQuery
@@ -294,8 +319,18 @@ namespace System.Management
             return base.GetPropertyValue(propertyName);
         }
 
+        // As in WMI, an object connects its scope (or the computer of its path) on first use.
+        internal void Reach()
+        {
+            if (Scope == null)
+                ManagementScope.Reach(Path == null ? null : Path.Server);
+            else if (!Scope.IsConnected)
+                Scope.Connect();
+        }
+
         public virtual void Get()
         {
+            Reach();
             if (Path == null || !(Path.RelativePath ?? string.Empty).Contains("="))
                 return;
             Stored = WmiRepository.Bind(Path.RelativePath);
@@ -305,6 +340,7 @@ namespace System.Management
 
         public void Put()
         {
+            Reach();
             WmiRepository.Put(this);
         }
 
@@ -322,6 +358,7 @@ namespace System.Management
 
         public ManagementBaseObject InvokeMethod(string methodName, ManagementBaseObject inParameters, InvokeMethodOptions options)
         {
+            Reach();
             return WmiRepository.Invoke(this, methodName, inParameters ?? new ManagementBaseObject());
         }
 
@@ -360,17 +397,21 @@ namespace System.Management
 
     public class ManagementObjectSearcher
     {
+        private readonly ManagementScope m_scope;
         private readonly ObjectQuery m_query;
 
         public ManagementObjectSearcher(ManagementScope scope, ObjectQuery query) : this(scope, query, null) { }
 
         public ManagementObjectSearcher(ManagementScope scope, ObjectQuery query, EnumerationOptions options)
         {
+            m_scope = scope;
             m_query = query;
         }
 
         public ManagementObjectCollection Get()
         {
+            if (m_scope != null && !m_scope.IsConnected)
+                m_scope.Connect();
             return new ManagementObjectCollection(WmiRepository.Query(m_query.QueryString));
         }
     }
@@ -472,7 +513,8 @@ namespace System.Management
             status["StatusCode"] = null;
             try
             {
-                status["StatusCode"] = (uint)new Ping().Send(address, 2000).Status;
+                // An empty address is no host to reach.
+                status["StatusCode"] = (uint)(address.Length == 0 ? IPStatus.DestinationHostUnreachable : new Ping().Send(address, 2000).Status);
             }
             catch (PingException)
             {
@@ -529,6 +571,12 @@ namespace System.Management
                 case "resumeservice": target.Stored["State"] = "Running"; break;
                 case "changestartmode":
                     string mode = Convert.ToString(inParameters["StartMode"]);
+                    // 21 is WMI's Invalid Parameter: a mode it does not know leaves the mode as it is.
+                    if (!new[] { "Boot", "System", "Automatic", "Manual", "Disabled" }.Contains(mode, StringComparer.OrdinalIgnoreCase))
+                    {
+                        result["ReturnValue"] = 21u;
+                        return result;
+                    }
                     target.Stored["StartMode"] = mode.Equals("Automatic", StringComparison.OrdinalIgnoreCase) ? "Auto" : mode;
                     break;
                 default: throw new ManagementException("Method not supported: " + method);
@@ -562,6 +610,19 @@ namespace System.Management
                 }
                 string valueName = method.Equals("EnumValues", StringComparison.OrdinalIgnoreCase) ? null : (string)parameter("sValueName");
                 object value = valueName == null ? null : key.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
+                // WMI's codes: 0x80041005 (type mismatch) for a value of another type than the
+                // method reads, 0x80041008 (invalid parameter) for a missing value parameter.
+                Type type = method.Contains("String") ? typeof(string) : method.Contains("DWORD") ? typeof(int) : method.Contains("QWORD") ? typeof(long) : method.Contains("Binary") ? typeof(byte[]) : null;
+                if (type != null && method.StartsWith("Get") && value != null && value.GetType() != type)
+                {
+                    result["ReturnValue"] = 0x80041005u;
+                    return;
+                }
+                if (type != null && method.StartsWith("Set") && parameter(type == typeof(string) ? "sValue" : "uValue") == null)
+                {
+                    result["ReturnValue"] = 0x80041008u;
+                    return;
+                }
                 switch (method)
                 {
                     case "GetStringValue":
