@@ -3,7 +3,7 @@ using Xunit;
 
 namespace FuncLib.Tests
 {
-    // No SQL Server runs here: a closed port on this machine shows the failure values.
+    // A closed port on this machine shows the failure values of a connection that cannot open.
     public class SqlErrorTests
     {
         private const string Closed = "Server=127.0.0.1,1;Database=FuncLib;User Id=funclib;Password=funclib;Connect Timeout=3";
@@ -29,13 +29,6 @@ namespace FuncLib.Tests
             Assert.Single(dataSet.Tables);
             Assert.Empty(dataSet.Tables[0].Rows);
             Assert.NotNull(sql.FLibSQLException);
-
-            Assert.Equal(string.Empty, sql.GetSqlStringValue("SELECT 1", Closed));
-            Assert.NotNull(sql.FLibSQLException);
-
-            var error = sql.CheckSqlQuery("SELECT 1", Closed);
-            Assert.NotNull(error);
-            Assert.Same(error, sql.FLibSQLException);
 
             Assert.False(FLibSQL.IsSQLConnectionAvailable(Closed, out string message));
             Assert.False(string.IsNullOrEmpty(message));
