@@ -138,10 +138,10 @@ namespace FuncLib
 						}
 					}
 					// This loop ends when a notification reports Error, when a stop is requested,
-					// or when the state leaves Running, for example after Pause or after the
-					// OnChange handler calls Stop. Any of these falls through to a full restart
-					// unless a stop was requested.
-					while (m_SqlNotificationInfo != SqlNotificationInfo.Error && !m_StopNotificationLoop && m_SqlDependencyState == SqlDependencyState.Running)
+					// or when the state becomes Stopped, for example after the OnChange handler
+					// calls Stop; a pause goes on polling until Resume. Any of these falls through
+					// to a full restart unless a stop was requested.
+					while (m_SqlNotificationInfo != SqlNotificationInfo.Error && !m_StopNotificationLoop && m_SqlDependencyState != SqlDependencyState.Stopped)
 					{
 						PingSQLServer();
 						CheckSQLConnection();
