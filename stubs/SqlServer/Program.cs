@@ -370,7 +370,7 @@ namespace FuncLib.SqlServer
                 else if ((match = BrokerEnabled.Match(rest)).Success)
                     WriteResult(new[] { "is_broker_enabled" }, new[] { 't' }, new List<object[]> { new object[] { true } });
                 else if ((match = WaitForReceive.Match(rest)).Success)
-                    Receive(match.Groups[1].Value, Convert.ToInt32(match.Groups[2].Value.StartsWith("@") ? m_parameters[match.Groups[2].Value] : match.Groups[2].Value, CultureInfo.InvariantCulture));
+                    ReceiveFromQueue(match.Groups[1].Value, Convert.ToInt32(match.Groups[2].Value.StartsWith("@") ? m_parameters[match.Groups[2].Value] : match.Groups[2].Value, CultureInfo.InvariantCulture));
                 else if ((match = BrokerObject.Match(rest)).Success)
                 {
                     Match queue = Regex.Match(match.Value, @"CREATE\s+QUEUE\s+\[?([^\]\s;]+)", RegexOptions.IgnoreCase);
@@ -487,7 +487,7 @@ namespace FuncLib.SqlServer
 
         // WAITFOR(RECEIVE TOP (1) ...): a message of the queue, or no row once the timeout (in
         // milliseconds, -1 without end) has passed or the client has sent something (an attention).
-        private void Receive(string queueName, int timeout)
+        private void ReceiveFromQueue(string queueName, int timeout)
         {
             var rows = new List<object[]>();
             var deadline = DateTime.UtcNow.AddMilliseconds(timeout);
