@@ -455,6 +455,8 @@ namespace FuncLib.SqlServer
                 if (raw.sqlite3_changes(m_db) > 0)
                     m_pending.Add(new KeyValuePair<string, string[]>(verb == "replace" ? "update" : verb, m_changes.ToArray()));
             }
+            else
+                WriteDone(DoneMore, 0, 0);
             return true;
         }
 
