@@ -445,13 +445,14 @@ namespace FuncLib.SqlServer
                     return false;
                 }
             }
+            Match change = Changes.Match(text);
             if (count > 0)
                 WriteResult(Enumerable.Range(0, count).Select(i => raw.sqlite3_column_name(statement, i).utf8_to_string()).ToArray(),
                     Enumerable.Range(0, count).Select(i => Kind(raw.sqlite3_column_decltype(statement, i).utf8_to_string(), rows.Select(r => r[i]))).ToArray(), rows);
-            else if (!m_fmtOnly && Changes.IsMatch(text))
+            else if (!m_fmtOnly && change.Success)
             {
                 WriteDone(DoneMore | DoneCount, 0, raw.sqlite3_changes(m_db));
-                string verb = Changes.Match(text).Groups[1].Value.ToLowerInvariant();
+                string verb = change.Groups[1].Value.ToLowerInvariant();
                 if (raw.sqlite3_changes(m_db) > 0)
                     m_pending.Add(new KeyValuePair<string, string[]>(verb == "replace" ? "update" : verb, m_changes.ToArray()));
             }
