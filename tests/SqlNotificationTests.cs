@@ -26,7 +26,7 @@ namespace FuncLib.Tests
         {
             connection = m_server.ConnectionString(database);
             m_sql.ExecuteCommand("CREATE TABLE Disks (Name TEXT, Size INTEGER)", connection);
-            var notification = new FLibSQLNotification(TestProvider.Create(), "127.0.0.1", connection, "SELECT Name, Size FROM Disks ORDER BY Name", CommandType.Text);
+            var notification = new FLibSQLNotification(TestProvider.Create(), "127.0.0.1", connection, "SELECT Name, Size FROM dbo.Disks ORDER BY Name", CommandType.Text);
             loop = new Thread(() => notification.StartNotificationLoop(
                 dataSet => m_changes.Add(string.Join(",", dataSet.Tables["FUNCLIB"].Rows.Cast<DataRow>().Select(r => r["Name"] + "=" + r["Size"])))));
             return notification;

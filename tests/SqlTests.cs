@@ -32,6 +32,27 @@ namespace FuncLib.Tests
             Assert.Null(m_sql.FLibSQLException);
             Assert.Equal(3, m_sql.ExecuteCommand("INSERT INTO Disks VALUES ('C', 100); INSERT INTO Disks VALUES ('D', 200), ('E', 300);", db, false));
             Assert.Equal("3", m_sql.GetSqlStringValue("SELECT COUNT(*) FROM Disks", db));
+
+            // FLibSQL.Statement writes SQL Server's T-SQL: dbo.<table>, GETDATE(), IF NOT EXISTS ... BEGIN ... END.
+            m_sql.ExecuteCommand("CREATE TABLE Servers (Id DECIMAL, Active BIT, Checked DATETIME, Added DATETIME)", db, false);
+            var insert = new FLibSQL.Statement(FLibSQL.Statement.Types.Insert, "Servers");
+            insert.IfNotExists("Id", 1.5m);
+            insert.AddColumn("Id", 1.5m);
+            insert.AddColumn("Active", true);
+            insert.AddColumn("Checked", new DateTime(2026, 12, 1, 8, 30, 0));
+            insert.AddColumn("Added", "now()");
+            Assert.Equal(1, m_sql.ExecuteCommand(insert.Get(), db, false));
+            Assert.Equal(-1, m_sql.ExecuteCommand(insert.Get(), db, false));
+            var update = new FLibSQL.Statement(FLibSQL.Statement.Types.Update, "Servers") { Where = "Id = 1.5" };
+            update.AddColumn("Active", false);
+            Assert.Equal(1, m_sql.ExecuteCommand(update.Get(), db, false));
+            var select = new FLibSQL.Statement(FLibSQL.Statement.Types.Select, "Servers");
+            select.AddColumn("Active");
+            select.AddColumn("Checked");
+            select.AddColumn("Added");
+            DataRow row = m_sql.GetDataTable(select.Get(), db).Rows.Cast<DataRow>().Single();
+            Assert.Equal(new object[] { 0L, "2026-12-01 08:30:00" }, row.ItemArray.Take(2));
+            Assert.InRange(DateTime.Parse((string)row["Added"]), DateTime.Now.AddMinutes(-1), DateTime.Now);
         }
 
         [Fact]

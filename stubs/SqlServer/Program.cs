@@ -9,9 +9,11 @@
 //   values (integer: bigint, real: float, text: nvarchar(max), blob: varbinary(max)); each
 //   statement ends with DONE and its row count; a SQLite error ends the batch with an ERROR token
 //   of class 16 carrying SQLite's message.
-// - T-SQL beyond SQLite's own: SET FMTONLY ON/OFF (columns without rows) and PRINT '...' (an INFO
-//   token). Transaction manager requests run BEGIN, COMMIT and ROLLBACK on SQLite. Remote
-//   procedure calls of sp_executesql run their statement with its parameters bound.
+// - T-SQL beyond SQLite's own: SET FMTONLY ON/OFF (columns without rows), PRINT '...' (an INFO
+//   token), tables named dbo.<name> or [dbo].[<name>], GETDATE() (the local date and time) and
+//   IF NOT EXISTS (<query>) BEGIN <statements> END. Transaction manager requests run BEGIN,
+//   COMMIT and ROLLBACK on SQLite. Remote procedure calls of sp_executesql run their statement
+//   with its parameters bound.
 // - Service Broker is not rebuilt: a plain stand-in answers the batches SqlDependency sends (the
 //   broker is enabled; creating and dropping its procedure, queue and service succeed) and keeps
 //   each query-notification subscription of a request header with the tables SQLite reports its
@@ -63,6 +65,10 @@ namespace FuncLib.SqlServer
         // As SqlClient sends CommandBehavior.SchemaOnly: SET FMTONLY OFF; SET FMTONLY ON;<batch> SET FMTONLY OFF;
         private static readonly Regex FmtOnly = new Regex(@"^\s*(?:SET\s+FMTONLY\s+OFF\s*;)?\s*SET\s+FMTONLY\s+ON\s*;(.*?)\s*SET\s+FMTONLY\s+OFF\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         private static readonly Regex Print = new Regex(@"^\s*PRINT\s+N?'((?:[^']|'')*)'\s*;?", RegexOptions.IgnoreCase);
+        // A table of the default schema, dbo.<name> or [dbo].[<name>], is <name>; string literals are kept.
+        private static readonly Regex DefaultSchema = new Regex(@"'(?:[^']|'')*'|(?<![\w.\]])(\[dbo\]|dbo)\s*\.\s*(?=[\[\w])", RegexOptions.IgnoreCase);
+        // IF NOT EXISTS (<query>) BEGIN <statements> END, skipping string literals and nested parentheses.
+        private static readonly Regex IfNotExists = new Regex(@"^\s*IF\s+NOT\s+EXISTS\s*\(((?>'(?:[^']|'')*'|[^'()]+|\((?<d>)|\)(?<-d>))*(?(d)(?!)))\)\s*BEGIN\b((?:'(?:[^']|'')*'|[^'])*?)\bEND\b\s*;?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         private static readonly Regex Changes = new Regex(@"^\s*(INSERT|UPDATE|DELETE|REPLACE)\b", RegexOptions.IgnoreCase);
         private static readonly Regex BrokerEnabled = new Regex(@"^\s*select\s+is_broker_enabled\s+from\s+sys\.databases\b[^;]*;?", RegexOptions.IgnoreCase);
         // SqlDependency's own batches: creating its procedure, or its queue and service and a
@@ -221,6 +227,7 @@ namespace FuncLib.SqlServer
             m_connection = new SqliteConnection("Data Source=" + Path.Combine(m_folder, database + ".db"));
             m_connection.Open();
             m_db = m_connection.Handle;
+            m_connection.CreateFunction("GETDATE", () => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture));
             raw.sqlite3_busy_timeout(m_db, 30000);
             raw.sqlite3_exec(m_db, "PRAGMA journal_mode=WAL");
             m_database = database;
@@ -361,7 +368,7 @@ namespace FuncLib.SqlServer
         {
             Match fmtOnly = FmtOnly.Match(sql);
             m_fmtOnly = fmtOnly.Success;
-            string rest = fmtOnly.Success ? fmtOnly.Groups[1].Value : sql;
+            string rest = DefaultSchema.Replace(fmtOnly.Success ? fmtOnly.Groups[1].Value : sql, m => m.Groups[1].Success ? string.Empty : m.Value);
             while (true)
             {
                 Match match = Print.Match(rest);
@@ -380,6 +387,25 @@ namespace FuncLib.SqlServer
                     Match dialog = Regex.Match(match.Value, @"BEGIN\s+DIALOG\s+(@\w+)", RegexOptions.IgnoreCase);
                     if (dialog.Success)
                         WriteReturnValue(dialog.Groups[1].Value, Guid.NewGuid());
+                }
+                else if ((match = IfNotExists.Match(rest)).Success)
+                {
+                    sqlite3_stmt query;
+                    if (raw.sqlite3_prepare_v2(m_db, "SELECT EXISTS (" + match.Groups[1].Value + ")", out query) != raw.SQLITE_OK)
+                    {
+                        Fail();
+                        return;
+                    }
+                    using (query)
+                    {
+                        if (raw.sqlite3_step(query) != raw.SQLITE_ROW)
+                        {
+                            Fail();
+                            return;
+                        }
+                        rest = (raw.sqlite3_column_int(query, 0) == 0 ? match.Groups[2].Value + ";" : string.Empty) + rest.Substring(match.Length);
+                    }
+                    continue;
                 }
                 if (match.Success)
                 {
