@@ -114,10 +114,10 @@ namespace FuncLib {
         /// <returns></returns>
         public static int GetEventID(long instanceID)
         {
-            // The low 30 bits are kept on the absolute value, and then the sign is restored.
-            // Example: 0x40000005 gives 5.
-            int pid = (int)((instanceID < 0 ? -instanceID : instanceID) & 0x3FFFFFFF);
-            return instanceID < 0 ? -pid : pid;
+            // The low 30 bits hold the event id; the severity bits above them are dropped, also
+            // from an id read as a signed 32-bit value. Example: 0x40000005 and 0xC0000005 give 5.
+            int pid = (int)(instanceID & 0x3FFFFFFF);
+            return pid;
         }
         #endregion
 

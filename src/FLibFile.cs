@@ -22,8 +22,9 @@ namespace FuncLib {
                 if (file1 == file2)
                     return true;
                 int file1byte, file2byte;
-                FileStream fs1 = new FileStream(file1, FileMode.Open);
-                FileStream fs2 = new FileStream(file2, FileMode.Open);
+                // Read access only, so read-only files and files that others read are compared too.
+                using FileStream fs1 = new FileStream(file1, FileMode.Open, FileAccess.Read);
+                using FileStream fs2 = new FileStream(file2, FileMode.Open, FileAccess.Read);
                 // Files of different length are rejected before any bytes are read.
                 if (fs1.Length != fs2.Length) {
                     fs1.Close();
@@ -40,7 +41,7 @@ namespace FuncLib {
                 return ((file1byte - file2byte) == 0);
             } catch {
                 // Any open or read failure reports the files as different. Streams opened before
-                // the failure are not closed here.
+                // the failure are closed by their using declarations.
                 return false;
             }
         } 
@@ -78,28 +79,30 @@ namespace FuncLib {
         /// <returns>File in target path.</returns>
         public static void Move(string Source, string Target) {
             FileInfo tmp = new FileInfo(Target);
-            try {
-                if (!Directory.Exists(tmp.DirectoryName))
-                    Directory.CreateDirectory(tmp.DirectoryName);
-                Stream stream = null;
-                while (stream == null) {
-                    try {
-                        // The loop waits until the source can be opened for exclusive write, so it
-                        // is not still being written by another process. A source that never
-                        // becomes available makes this loop run forever.
-                        stream = File.Open(Source, FileMode.Open, FileAccess.Write, FileShare.None);
-                    } catch { }
-                    if (stream != null) {
-                        stream.Close();
-                        break;
-                    }
-                    Thread.Sleep(100);
+            // A folder that cannot be created, a source that cannot be opened or copied: the
+            // error reaches the caller, and nothing is moved.
+            if (!Directory.Exists(tmp.DirectoryName))
+                Directory.CreateDirectory(tmp.DirectoryName);
+            Stream stream = null;
+            int iAttempts = 1;
+            while (stream == null) {
+                try {
+                    // The loop waits until the source can be opened for exclusive write, so it
+                    // is not still being written by another process. As in Delete, it is tried
+                    // 11 times, about one second in all; the last failure is thrown.
+                    stream = File.Open(Source, FileMode.Open, FileAccess.Write, FileShare.None);
+                } catch when (iAttempts <= 10) { }
+                if (stream != null) {
+                    stream.Close();
+                    break;
                 }
-                // Copy and then delete is used instead of File.Move so that an existing target is
-                // overwritten. If the source delete gives up, both files remain.
-                File.Copy(Source, Target, true);
-                Delete(Source);
-            } catch { }
+                Thread.Sleep(100);
+                iAttempts++;
+            }
+            // Copy and then delete is used instead of File.Move so that an existing target is
+            // overwritten. If the source delete gives up, both files remain.
+            File.Copy(Source, Target, true);
+            Delete(Source);
         } 
         #endregion
     }

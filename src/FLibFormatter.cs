@@ -421,9 +421,9 @@ namespace FuncLib
                 }
 
                 // The unit is appended only when it holds non-blank text, and it is trimmed first.
-                // An empty or all-space unit leaves the value bare. The unit is appended even when
-                // the conversion above produced an empty string.
-                if (FLibValidation.IsString(formatUnit) && formatUnit.Trim().Length > 0)
+                // An empty or all-space unit leaves the value bare, and a failed conversion stays
+                // empty.
+                if (FLibValidation.IsString(formatUnit) && formatUnit.Trim().Length > 0 && conversionResult.Length > 0)
                 {
                     conversionResult = String.Format(UNCHAIN.Base48k.NjnPu, conversionResult, formatUnit.Trim());
                 }

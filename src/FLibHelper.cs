@@ -295,13 +295,9 @@ namespace FuncLib
         {
             int rtnInt;
 
-            // Only the low 30 bits of the instance id hold the event id.
-            rtnInt = (int)(((instanceID < 0) ? -instanceID : instanceID) & 1073741823L);
-
-            if (instanceID < 0)
-            {
-                return -rtnInt;
-            }
+            // Only the low 30 bits of the instance id hold the event id, also of an id read as a
+            // signed 32-bit value.
+            rtnInt = (int)(instanceID & 1073741823L);
 
             return rtnInt;
         }

@@ -110,7 +110,7 @@ namespace FuncLib
                     ref xmlDocument,
                     lCDAsW5mfE1qB1o2W5.nLvrU8AQJDKRRZAB7e.VSb8aYHvXo(-759506055 ^ -759528709) + i.ToString() + lCDAsW5mfE1qB1o2W5.nLvrU8AQJDKRRZAB7e.VSb8aYHvXo(-679272752 ^ -679265524),
                     lCDAsW5mfE1qB1o2W5.nLvrU8AQJDKRRZAB7e.VSb8aYHvXo(-623742663 ^ -623761155),
-                    keyValue.Value.ToString(),
+                    Convert.ToString(keyValue.Value),
                     false,
                     FLibXMLModes.Append
                 );

@@ -27,7 +27,8 @@ namespace FuncLib
             try
             {
                 int dueTime = dueTimeSeconds * 1000;
-                int period = periodSeconds * 1000;
+                // A period of Timeout.Infinite (-1) stays infinite: the timer fires once.
+                int period = periodSeconds == Timeout.Infinite ? Timeout.Infinite : periodSeconds * 1000;
 
                 timerName = timerName.ToUpper();
                 if (Exists(timerName))
@@ -80,7 +81,8 @@ namespace FuncLib
             try
             {
                 int dueTime = dueTimeSeconds * 1000;
-                int period = periodSeconds * 1000;
+                // A period of Timeout.Infinite (-1) stays infinite: the timer fires once.
+                int period = periodSeconds == Timeout.Infinite ? Timeout.Infinite : periodSeconds * 1000;
 
                 timerName = timerName.ToUpper();
                 if (!Exists(timerName))

@@ -64,7 +64,8 @@ namespace FuncLib
         {
             try
             {
-                Regex regex = new Regex(@"^(?!-)[A-Za-z0-9-]{1,63}(?<!-)(\.[A-Za-z]{2,})+$");
+                // Every label but the last may hold digits and inner hyphens; the last is letters.
+                Regex regex = new Regex(@"^(?!-)[A-Za-z0-9-]{1,63}(?<!-)(\.(?!-)[A-Za-z0-9-]{1,63}(?<!-))*\.[A-Za-z]{2,}$");
                 return regex.Match(FQDN).Success;
             }
             catch

@@ -868,7 +868,7 @@ namespace FuncLib
                 try
                 {
                     xParent = xDoc.SelectSingleNode(xPath);
-                    xDelNode = xParent.SelectSingleNode(xPath + "/" + xNodeName);
+                    xDelNode = xParent.SelectSingleNode(xNodeName);
                     if (xParent == null || xDelNode == null)
                         return false;
                 }

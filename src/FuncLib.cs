@@ -197,10 +197,10 @@ namespace FuncLib
             var item = new T();
             foreach (var property in properties)
             {
-                if (mappings.ContainsKey(property.Name))
+                if (mappings.ContainsKey(property.Name) && row[mappings[property.Name]] != DBNull.Value)
                 {
                     // Only properties listed in mappings are filled, from the mapped column name;
-                    // DBNull is not skipped here, so SetValue receives DBNull.Value.
+                    // as above, DBNull leaves the property at its default.
                     property.SetValue(item, row[mappings[property.Name]], null);
                 }
             }

@@ -33,6 +33,10 @@ namespace FuncLib.Tests
             var mapped = table.ToList<Disk>(new Dictionary<string, string> { { "Name", "Label" } });
             Assert.Equal("System", mapped[0].Name);
             Assert.Equal(0L, mapped[0].Size);
+            // A mapped column that holds DBNull leaves the property at its default too.
+            var sizes = table.ToList<Disk>(new Dictionary<string, string> { { "Size", "Size" } });
+            Assert.Equal(512L, sizes[0].Size);
+            Assert.Equal(0L, sizes[1].Size);
 
             table.Columns.Remove("Size");
             Assert.Throws<ArgumentException>(() => table.ToList<Disk>());

@@ -34,7 +34,8 @@ namespace FuncLib.Tests
             Assert.Equal("http,https", FLibEnums.ToConcatenatedString(typeof(FLibWinRMProtocols), false));
             Assert.Equal("0,1,2", FLibEnums.ToConcatenatedString(typeof(ShutdownTypes), true));
             Assert.Equal(5, FLibEnums.GetEventID(0x40000005));
-            Assert.Equal(-5, FLibEnums.GetEventID(-0x40000005));
+            // An error's instance id read as a signed 32-bit value: 0xC0000005.
+            Assert.Equal(5, FLibEnums.GetEventID(unchecked((int)0xC0000005)));
             Assert.Equal(5, FLibHelper.GetEventID(0x40000005));
         }
 

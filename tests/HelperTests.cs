@@ -25,7 +25,7 @@ namespace FuncLib.Tests
             Assert.Equal(3, FLibHelper.OccurencesOfChar("Banana", 'a'));
             Assert.Equal(1, FLibHelper.OccurencesOfChar("Banana", 'B'));
             Assert.Equal(0, FLibHelper.OccurencesOfChar("", 'x'));
-            Assert.Equal(-5, FLibHelper.GetEventID(-0x40000005));
+            Assert.Equal(5, FLibHelper.GetEventID(unchecked((int)0xC0000005)));
 
             var first = FLibHelper.CreateGUID();
             var guidText = first.Substring(first.IndexOf('-') - 8, 36);

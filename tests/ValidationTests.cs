@@ -19,6 +19,8 @@ namespace FuncLib.Tests
             Assert.False(FLibValidation.IsDataSet(null));
 
             Assert.True(FLibValidation.IsFQDN("server01.example.com"));
+            Assert.True(FLibValidation.IsFQDN("web-01.site2.example.com"));
+            Assert.False(FLibValidation.IsFQDN("server01.-site.com"));
             Assert.False(FLibValidation.IsFQDN("server01"));
             Assert.False(FLibValidation.IsFQDN("-server.example.com"));
 

@@ -67,6 +67,10 @@ namespace FuncLib.Tests
             Assert.Equal("5", FLibXML.XMLNodeGetInnerText(ref document, "/computers/disk/size"));
             Assert.True(FLibXML.XMLNodeDelete(ref document, "/computers", "disk"));
             Assert.False(FLibXML.XMLNodeDelete(ref document, "/computers", "disk"));
+            // A relative parent path, as XMLNodeExist and the others take it.
+            Assert.True(FLibXML.XMLNodeExist(ref document, "computers/computer"));
+            Assert.True(FLibXML.XMLNodeDelete(ref document, "computers", "computer[3]"));
+            Assert.False(FLibXML.XMLNodeExist(ref document, "/computers/computer[3]"));
         }
 
         [Fact]
