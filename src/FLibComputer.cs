@@ -134,18 +134,19 @@ namespace FuncLib {
                     throw new Exception("ComputerName is requiered.");
                 // The default naming context is read from RootDSE, so the search runs in the
                 // domain of the current security context.
-                DirectoryEntry oRootDSE = new DirectoryEntry("LDAP://RootDSE");
+                using DirectoryEntry oRootDSE = new DirectoryEntry("LDAP://RootDSE");
                 string strDefaultNamingContext = oRootDSE.Invoke("Get", new Object[] { "defaultNamingContext" }).ToString();
-                DirectoryEntry oRoot = new DirectoryEntry("LDAP://" + strDefaultNamingContext);
+                using DirectoryEntry oRoot = new DirectoryEntry("LDAP://" + strDefaultNamingContext);
                 // The name is escaped so characters with filter meaning, such as '*' or '(', match
                 // literally instead of widening or breaking the query.
-                DirectorySearcher ds = new DirectorySearcher(oRoot) { Filter = "(&(name=" + EscapeLdapFilterValue(ComputerName) + ")(objectCategory=computer))", SearchScope = SearchScope.Subtree };
+                using DirectorySearcher ds = new DirectorySearcher(oRoot) { Filter = "(&(name=" + EscapeLdapFilterValue(ComputerName) + ")(objectCategory=computer))", SearchScope = SearchScope.Subtree };
                 SearchResult result = ds.FindOne();
                 if (result == null)
                     throw new Exception("Unable to locate the computer " + ComputerName + " in the directory.");
                 // The dNSHostName attribute is read from the directory object that was found; an
                 // empty value is treated as a failure below.
-                string retValue = result.GetDirectoryEntry().Invoke("Get", new Object[] { "dNSHostName" }).ToString();
+                using DirectoryEntry computerEntry = result.GetDirectoryEntry();
+                string retValue = computerEntry.Invoke("Get", new Object[] { "dNSHostName" }).ToString();
                 if (!FLibValidation.IsString(retValue))
                     throw new Exception("Unable to get DNSHostName for '" + ComputerName + "'");
                 m_flibProvider.Logging.LogInfo(method, new string[] { ComputerName }, retValue);

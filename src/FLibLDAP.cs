@@ -195,11 +195,11 @@ namespace FuncLib {
         // Only the domain-local and global types are handled; any other type returns false before
         // anything is committed.
         if (Type == FLibLDAPGroupTypes.ADS_GROUP_TYPE_DOMAIN_LOCAL_GROUP) {
-          // 2147483652 is 0x80000004 and 2147483650 is 0x80000002. Both carry the high bit
-          // 0x80000000 together with the scope bit.
-          child.Properties["groupType"].Add(2147483652U.ToString());
+          // 0x80000004 and 0x80000002 carry the high bit 0x80000000 together with the scope bit.
+          // groupType is a signed 32-bit integer, so they go in as the ints they make.
+          child.Properties["groupType"].Add(unchecked((int)0x80000004));
         } else if (Type == FLibLDAPGroupTypes.ADS_GROUP_TYPE_GLOBAL_GROUP) {
-          child.Properties["groupType"].Add(2147483650U.ToString());
+          child.Properties["groupType"].Add(unchecked((int)0x80000002));
         } else
           return false;
 
@@ -353,11 +353,12 @@ namespace FuncLib {
       try {
         var s = string.Empty;
         var current = new DirectoryEntry("LDAP://rootDSE");
-        // This overload binds to the domain controller's host name and returns that entry's
-        // distinguishedName in upper case.
+        // This overload binds to the domain controller's host name and returns the first DC=
+        // component of that entry's distinguishedName in upper case, as the overload below does.
+        // For DC=CORP,DC=LOCAL the result is "CORP".
         var rootDSE = current.Invoke("Get", "dnsHostName").ToString();
         var entry = new DirectoryEntry("LDAP://" + rootDSE);
-        s = entry.Invoke("Get", "distinguishedName").ToString().ToUpper();
+        s = entry.Invoke("Get", "distinguishedName").ToString().ToUpper().Split(',')[0].Replace("DC=", null).Trim();
 
         m_flibProvider.Logging.LogInfo(currentMethod, new[] { "" }, s);
         return s;

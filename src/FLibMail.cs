@@ -191,7 +191,7 @@ namespace FuncLib
 
             try
             {
-                SmtpClient smtpClient = new SmtpClient(Server);
+                using SmtpClient smtpClient = new SmtpClient(Server);
 
                 // Handles no or default network credentials.
                 if ( FLibValidation.IsString( Username ) )
@@ -199,7 +199,7 @@ namespace FuncLib
                 else
                     smtpClient.Credentials = CredentialCache.DefaultNetworkCredentials ;
 
-                MailMessage mailMessage = new MailMessage() ;
+                using MailMessage mailMessage = new MailMessage() ;
                 mailMessage.From = new MailAddress(Sender) ;
 
                 // Adds valid recipients.

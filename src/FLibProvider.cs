@@ -102,9 +102,10 @@ namespace FuncLib
                     basicHttpBinding.ReaderQuotas.MaxDepth = 32;
                     basicHttpBinding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
                     basicHttpBinding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
-                    // Windows credentials over HTTP without message security. The Message settings
-                    // below have no effect in this mode.
-                    basicHttpBinding.Security.Mode = BasicHttpSecurityMode.TransportCredentialOnly;
+                    // Windows credentials; an https:// URL also encrypts the messages (Transport),
+                    // an http:// URL sends them without message security. The Message settings
+                    // below have no effect in either mode.
+                    basicHttpBinding.Security.Mode = endpointAddress.Uri.Scheme == Uri.UriSchemeHttps ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.TransportCredentialOnly;
                     basicHttpBinding.Security.Transport.ClientCredentialType = HttpClientCredentialType.Windows;
                     basicHttpBinding.Security.Message.ClientCredentialType = BasicHttpMessageCredentialType.UserName;
                     basicHttpBinding.Security.Message.AlgorithmSuite = System.ServiceModel.Security.SecurityAlgorithmSuite.Default;
@@ -115,13 +116,10 @@ namespace FuncLib
                     // and may impersonate it.
                     m_dataLinkLayerClient.ClientCredentials.Windows.ClientCredential = CredentialCache.DefaultNetworkCredentials;
 
-                    // The connection list is fetched only once. Setting a different URL later
-                    // replaces the client but keeps the first list. The service call can throw out
-                    // of this setter, and HasDataLinkLayer is set only after it succeeds.
-                    if (m_databaseConnectionList == null)
-                    {
-                        m_databaseConnectionList = new List<DatabaseConnection>(m_dataLinkLayerClient.GetDatabaseConnections().DatabaseConnectionList);
-                    }
+                    // The connection list is fetched from the service of each URL set, so it
+                    // belongs to the current client. The service call can throw out of this
+                    // setter, and HasDataLinkLayer is set only after it succeeds.
+                    m_databaseConnectionList = new List<DatabaseConnection>(m_dataLinkLayerClient.GetDatabaseConnections().DatabaseConnectionList);
 
                     this.HasDataLinkLayer = true;
                 }

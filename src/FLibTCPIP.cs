@@ -157,10 +157,13 @@ namespace FuncLib
 				}
 
 				// Create UDP client...
-				Socket udpClient = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+				using Socket udpClient = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
 				// Wait nicely...
 				udpClient.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, 1000);
+
+				// The magic packet is meant for a broadcast address, which needs this option.
+				udpClient.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
 
 				IPEndPoint ep = new IPEndPoint(ipAddress, Port);
 				udpClient.Connect(ep);

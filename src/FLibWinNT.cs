@@ -33,14 +33,16 @@ namespace FuncLib
 
 			try
 			{
-				DirectoryEntry local = new DirectoryEntry("WinNT://");
+				using DirectoryEntry local = new DirectoryEntry("WinNT://");
 				string strDomainName = local.Invoke("Get", new object[] {"Name"}).ToString();
-				DirectorySearcher search = new DirectorySearcher(new DirectoryEntry("WinNT://" + strDomainName));
+				// DirectorySearcher searches through the LDAP provider only, not WinNT.
+				using DirectoryEntry domain = new DirectoryEntry("LDAP://" + strDomainName);
+				using DirectorySearcher search = new DirectorySearcher(domain);
 				search.Filter = "(SAMAccountName=" + EscapeLdapFilterValue(UserName) + ")";
 				search.SearchScope = SearchScope.Subtree;
 
 				SearchResult result = search.FindOne();
-				DirectoryEntry user = result.GetDirectoryEntry();
+				using DirectoryEntry user = result.GetDirectoryEntry();
 
 				string[] groups = user.Invoke("Groups", new object[] {"memberOf"}).ToString().Split(new char[] {','});
 				string availableGroups = string.Empty;
@@ -58,8 +60,9 @@ namespace FuncLib
 					availableGroups = availableGroups.Substring(0, availableGroups.Length - 1);
 				}
 
-				DirectoryEntry PDC = new DirectoryEntry("WinNT://" + Environment.MachineName + "/" + LocalGroupName + ", group");
-				PDC.Invoke("Add", new object[] {"WinNT://" + availableGroups + "," + UserName + ",user"});
+				using DirectoryEntry PDC = new DirectoryEntry("WinNT://" + Environment.MachineName + "/" + LocalGroupName + ", group");
+				// The member is the domain's user: WinNT://DOMAIN/user.
+				PDC.Invoke("Add", new object[] {"WinNT://" + strDomainName + "/" + UserName + ",user"});
 				PDC.CommitChanges();
 
 				m_flibProvider.Logging.LogInfo(methodHandle, new string[] {UserName, LocalGroupName}, true);

@@ -98,14 +98,14 @@ namespace FuncLib
                 request.KeepAlive = false;
 
                 // Copy the contents of the file to the request stream.
-                FileStream fileStreamSource = File.OpenRead(FilePath);
+                using FileStream fileStreamSource = File.OpenRead(FilePath);
                 // The whole file is read into memory before upload, so the upload size is limited
                 // by available memory.
                 var fileContents = new byte[fileStreamSource.Length];
                 fileStreamSource.Read(fileContents, 0, fileContents.Length);
                 fileStreamSource.Close();
 
-                Stream requestStream = request.GetRequestStream();
+                using Stream requestStream = request.GetRequestStream();
                 requestStream.Write(fileContents, 0, fileContents.Length);
                 requestStream.Close();
 

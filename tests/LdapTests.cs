@@ -31,8 +31,9 @@ namespace FuncLib.Tests
             Assert.NotNull(user.Properties["pwdLastSet"].Value);
             var admins = new System.DirectoryServices.DirectoryEntry("LDAP://CN=Admins,OU=Groups," + Site);
             Assert.Equal("CN=jdoe,OU=Users," + Site, admins.Properties["member"].Value);
-            Assert.Equal("2147483650", admins.Properties["groupType"].Value);
-            Assert.Equal("2147483652", new System.DirectoryServices.DirectoryEntry("LDAP://CN=Printers,OU=GroupsAdministrative," + Site).Properties["groupType"].Value);
+            // groupType is a signed 32-bit integer: 0x80000002 and 0x80000004.
+            Assert.Equal(-2147483646, admins.Properties["groupType"].Value);
+            Assert.Equal(-2147483644, new System.DirectoryServices.DirectoryEntry("LDAP://CN=Printers,OU=GroupsAdministrative," + Site).Properties["groupType"].Value);
 
             Assert.True(ldap.DeleteObject(FLibOUTypes.Users, "jdoe"));
             Assert.False(ldap.Exists("LDAP://CN=jdoe,OU=Users," + Site));
@@ -69,7 +70,7 @@ namespace FuncLib.Tests
         public void DomainNamesAndSidsAreRead()
         {
             var ldap = new FLibLDAP(TestProvider.Create());
-            Assert.Equal("DC=FUNCLIB,DC=TEST", ldap.GetNT4DomainName());
+            Assert.Equal("FUNCLIB", ldap.GetNT4DomainName());
             Assert.Equal("FUNCLIB", ldap.GetNT4DomainName(Machine));
             Assert.Equal(string.Empty, ldap.GetNT4DomainName("NOPC"));
             Assert.Equal("FUNCLIB", ldap.GetNetbiosDomainName(Domain.GetCurrentDomain()));

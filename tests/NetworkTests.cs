@@ -132,6 +132,16 @@ namespace FuncLib.Tests
                     Assert.Equal(mac, packet.Skip(6 + i * 6).Take(6));
                 Assert.False(tcpip.SendWoLMagicPackage("ZZB0C9378C90", IPAddress.Loopback, port, 1));
             }
+
+            // As intended, to a broadcast address: 127.255.255.255 is loopback's.
+            using (var listener = new UdpClient(new IPEndPoint(IPAddress.Any, 0)))
+            {
+                int port = ((IPEndPoint)listener.Client.LocalEndPoint).Port;
+                Assert.True(new FLibTCPIP(TestProvider.Create()).SendWoLMagicPackage("ECB0C9378C90", IPAddress.Parse("127.255.255.255"), port, 1));
+                listener.Client.ReceiveTimeout = 5000;
+                var remote = new IPEndPoint(IPAddress.Any, 0);
+                Assert.Equal(102, listener.Receive(ref remote).Length);
+            }
         }
 
         [Fact]

@@ -81,10 +81,13 @@ namespace System.DirectoryServices
         }
     }
 
-    public class DirectoryEntry
+    public class DirectoryEntry : IDisposable
     {
         private PropertyCollection m_properties;
         private readonly string m_server;
+
+        // A binding holds no connection here: the directory is in memory.
+        public void Dispose() { }
 
         public DirectoryEntry(string path)
         {
@@ -252,7 +255,7 @@ namespace System.DirectoryServices
         public SearchResult this[int index] { get { return (SearchResult)InnerList[index]; } }
     }
 
-    public class DirectorySearcher
+    public class DirectorySearcher : IDisposable
     {
         public DirectorySearcher() : this(null) { }
 
@@ -262,6 +265,8 @@ namespace System.DirectoryServices
             SearchScope = SearchScope.Subtree;
             PropertiesToLoad = new StringCollection();
         }
+
+        public void Dispose() { }
 
         public DirectoryEntry SearchRoot { get; set; }
         public string Filter { get; set; }
