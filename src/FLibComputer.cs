@@ -53,7 +53,9 @@ namespace FuncLib {
                 // The remote registry key is opened read-only; if the key or the InstallLanguage
                 // value is missing, the chained call throws and the method logs the error and
                 // returns an empty string.
-                retValue = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, ComputerName).OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Nls\\Language", false).GetValue("InstallLanguage").ToString().ToUpper();
+                using RegistryKey baseKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, ComputerName);
+                using RegistryKey key = baseKey.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Nls\\Language", false);
+                retValue = key.GetValue("InstallLanguage").ToString().ToUpper();
                 return retValue;
             } catch (Exception exception) {
                 m_flibProvider.Logging.LogEvent(method, exception.Message, exception.StackTrace, FLibErrorLevels.Error);
@@ -85,7 +87,9 @@ namespace FuncLib {
                     return string.Empty;
                 // The value is read from the Winlogon key of the local machine hive; a missing key
                 // or value throws into the catch below.
-                string retValue = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, ComputerName).OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Winlogon", false).GetValue("DefaultUserName").ToString();
+                using RegistryKey baseKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, ComputerName);
+                using RegistryKey key = baseKey.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Winlogon", false);
+                string retValue = key.GetValue("DefaultUserName").ToString();
                 m_flibProvider.Logging.LogInfo(method, new object[] { ComputerName }, retValue);
                 return retValue;
             } catch (Exception exception) {

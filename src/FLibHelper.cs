@@ -393,10 +393,10 @@ namespace FuncLib
 
                     if (strBitNess.ToUpper() == UNCHAIN.Base48k._64_bit)
                     {
-                        return false;
+                        return true;
                     }
 
-                    return true;
+                    return false;
                 }
                 else
                 {
@@ -422,18 +422,17 @@ namespace FuncLib
             {
                 // OpenRemoteBaseKey needs the remote registry service to be reachable. Connection
                 // or access failures are caught and reported as false.
-                RegistryKey localKey = RegistryKey
-                                          .OpenRemoteBaseKey(RegistryHive.LocalMachine, ComputerName)
-                                          .OpenSubKey(UNCHAIN.Base48k.SoftwareUxyWawW926t);
+                using RegistryKey baseKey = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, ComputerName);
+                RegistryKey localKey = baseKey.OpenSubKey(UNCHAIN.Base48k.SoftwareUxyWawW926t);
                 if (localKey != null)
                 {
                     string strBitNess = (string)localKey.GetValue(UNCHAIN.Base48k.w211999_19do); localKey.Close();
 
                     if (strBitNess.ToUpper() == UNCHAIN.Base48k._64_bit)
                     {
-                        return false;
+                        return true;
                     }
-                    return true;
+                    return false;
                 }
                 else
                 {

@@ -47,7 +47,7 @@ namespace FuncLib
 
 			try
 			{
-				RegistryKey registryKey_SourceKey = GetRegistryKey(
+				using RegistryKey registryKey_SourceKey = GetRegistryKey(
 					ComputerName,
 					sourceFLibRegistryFolder,
 					SourceRegistryPath,
@@ -58,7 +58,7 @@ namespace FuncLib
 				if ( registryKey_SourceKey == null )
                     throw new Exception(lCDAsW5mfE1qB1o2W5.nLvrU8AQJDKRRZAB7e.VSb8aYHvXo(-1187727031 ^ -36969009 ^ 1157563752)) ;
 
-				RegistryKey registryKey_DestinationKey = CreateAndGetRegistryKey(
+				using RegistryKey registryKey_DestinationKey = CreateAndGetRegistryKey(
 					ComputerName, 
 					targetFLibRegistryFolder, 
 					TargetRegistryPath,
@@ -253,7 +253,7 @@ namespace FuncLib
 
 			string s_Value = string.Empty;
 
-			RegistryKey registryKey = GetRegistryKey(
+			using RegistryKey registryKey = GetRegistryKey(
 				ComputerName,
 				fLibRegistryFolder,
 				RegistryPath,
@@ -335,13 +335,14 @@ namespace FuncLib
 
 			try
 			{
-                return GetRegistryKey(
+                using RegistryKey registryKey = GetRegistryKey(
 					ComputerName,
 					fLibRegistryFolder,
 					RegistryPath,
 					false,
 					registryView
-				).GetValueKind(
+				);
+				return registryKey.GetValueKind(
 					RegistryValue
 				);
 			}
@@ -366,15 +367,16 @@ namespace FuncLib
 		{
 			foreach ( string Value in sourceKey.GetValueNames() ) 
 			{
-				object obj = sourceKey.GetValue( Value ) ;
+				// An expandable string is copied as it is stored, with its variables unexpanded.
+				object obj = sourceKey.GetValue( Value, null, RegistryValueOptions.DoNotExpandEnvironmentNames ) ;
 				RegistryValueKind valueKind = sourceKey.GetValueKind( Value ) ;
 				destinationKey.SetValue( Value, obj, valueKind ) ;
 			}
 
 			foreach ( string SubKeyName in sourceKey.GetSubKeyNames() ) 
 			{
-				RegistryKey subSourceKey = sourceKey.OpenSubKey( SubKeyName ) ;
-				RegistryKey subDestinationKey = destinationKey.CreateSubKey( SubKeyName ) ;
+				using RegistryKey subSourceKey = sourceKey.OpenSubKey( SubKeyName ) ;
+				using RegistryKey subDestinationKey = destinationKey.CreateSubKey( SubKeyName ) ;
 				RecurseCopyRegistryKey( subSourceKey, subDestinationKey ) ;
 				subSourceKey.Close() ;
 				subDestinationKey.Close() ;
@@ -428,15 +430,15 @@ namespace FuncLib
 
 			try
 			{
-				return FLibValidation.IsString(
-					GetRegistryValue(
-						ComputerName,
-						fLibRegistryFolder,
-						RegistryPath,
-						RegistryKey,
-						registryView
-					)
+				// Any value that is there exists, whatever its kind or content.
+				using RegistryKey registryKey = GetRegistryKey(
+					ComputerName,
+					fLibRegistryFolder,
+					RegistryPath,
+					false,
+					registryView
 				);
+				return registryKey != null && registryKey.GetValue( RegistryKey ) != null;
 			}
 			catch ( Exception ex )
 			{

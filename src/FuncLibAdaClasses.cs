@@ -593,13 +593,13 @@ namespace FuncLib
 				{
 					result = managementBaseObject["sValue"].ToString();
 				}
-				else if (RegistryValueType == "QWORD" || RegistryValueType == "DWORD")
+				else if (RegistryValueType == "QWORD" || RegistryValueType == "DWORD" || RegistryValueType == "BINARY")
 				{
-					// Some providers return array-typed values. These are joined with ", " and any
-					// trailing separator is removed.
-					if (managementBaseObject["uValue"].GetType() == typeof(string[]))
+					// Some providers return array-typed values, and BINARY is an array of bytes.
+					// These are joined with ", " and any trailing separator is removed.
+					if (managementBaseObject["uValue"] is Array values)
 					{
-						result = string.Join(", ", (string[])managementBaseObject["uValue"]);
+						result = string.Join(", ", values.Cast<object>());
 						if (result.EndsWith(", "))
 						{
 							result = result.Substring(0, result.LastIndexOf(", "));

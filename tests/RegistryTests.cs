@@ -52,6 +52,10 @@ namespace FuncLib.Tests
 
             Assert.True(m_registry.RegistryKeyExists(FLibRegistryFolders.HKEY_CURRENT_USER, TestPath, "Name"));
             Assert.False(m_registry.RegistryKeyExists(FLibRegistryFolders.HKEY_CURRENT_USER, TestPath, "Missing"));
+            // A multi-string or an empty value exists as well.
+            Assert.True(m_registry.RegistryKeyExists(FLibRegistryFolders.HKEY_CURRENT_USER, TestPath, "Names"));
+            Assert.True(m_registry.SetRegistryValue(FLibRegistryFolders.HKEY_CURRENT_USER, TestPath, "Blank", string.Empty, RegistryValueKind.String));
+            Assert.True(m_registry.RegistryKeyExists(FLibRegistryFolders.HKEY_CURRENT_USER, TestPath, "Blank"));
             Assert.True(m_registry.RegistryPathExists("localhost", FLibRegistryFolders.HKEY_CURRENT_USER, TestPath + @"\Sub"));
             Assert.False(m_registry.RegistryPathExists(FLibRegistryFolders.HKEY_CURRENT_USER, TestPath + @"\Missing"));
 
@@ -72,6 +76,8 @@ namespace FuncLib.Tests
             Assert.Equal(42, copy.GetValue("Count"));
             Assert.Equal(new[] { "a", "b" }, copy.GetValue("Names"));
             Assert.Equal(RegistryValueKind.ExpandString, copy.OpenSubKey("Sub").GetValueKind("Home"));
+            // The copy keeps the variable, not its value on this machine.
+            Assert.Equal("%HOME%/funclib", copy.OpenSubKey("Sub").GetValue("Home", null, RegistryValueOptions.DoNotExpandEnvironmentNames));
             Assert.False(m_registry.CopyRegistryKey("localhost", FLibRegistryFolders.HKEY_CURRENT_USER, TestPath + @"\Missing", FLibRegistryFolders.HKEY_CURRENT_USER, CopyPath + @"\Other"));
         }
 

@@ -217,8 +217,10 @@ namespace FuncLib.Tests
             Assert.Equal(string.Empty, registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Count", "STRING"));
             Assert.Equal(string.Empty, registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Name", "DWORD"));
             Assert.False(registry.SetRegistryValue("HKEY_CURRENT_USER", path, "Blob", "BINARY", "01"));
+            Registry.CurrentUser.OpenSubKey(path, true).SetValue("Blob", new byte[] { 1, 2, 255 }, RegistryValueKind.Binary);
+            Assert.Equal("1, 2, 255", registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Blob", "BINARY"));
 
-            Assert.Equal(new[] { "Big", "Count", "Home", "Name" }, registry.EnumRegistryValueNames("HKEY_CURRENT_USER", path).OrderBy(n => n));
+            Assert.Equal(new[] { "Big", "Blob", "Count", "Home", "Name" }, registry.EnumRegistryValueNames("HKEY_CURRENT_USER", path).OrderBy(n => n));
             Assert.True(registry.DeleteRegistryValue("HKEY_CURRENT_USER", path, "Name"));
             Assert.False(registry.DeleteRegistryValue("HKEY_CURRENT_USER", path, "Name"));
             Assert.Equal(string.Empty, registry.GetRegistryValue("HKEY_CURRENT_USER", path, "Name", "STRING"));

@@ -14,7 +14,7 @@ using System.Net.Sockets;
 
 namespace Microsoft.Win32
 {
-    public sealed class RegistryKey
+    public sealed class RegistryKey : IDisposable
     {
         private readonly corlib::Microsoft.Win32.RegistryKey m_key;
 
@@ -71,6 +71,11 @@ namespace Microsoft.Win32
             return m_key.GetValue(name);
         }
 
+        public object GetValue(string name, object defaultValue, RegistryValueOptions options)
+        {
+            return m_key.GetValue(name, defaultValue, options);
+        }
+
         public RegistryValueKind GetValueKind(string name)
         {
             return m_key.GetValueKind(name);
@@ -94,6 +99,11 @@ namespace Microsoft.Win32
         public void Close()
         {
             m_key.Close();
+        }
+
+        public void Dispose()
+        {
+            m_key.Dispose();
         }
     }
 }
