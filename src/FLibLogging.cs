@@ -318,8 +318,9 @@ public sealed class FLibLogging
     {
         try
         {
-            if (m_LoggingLevel == FLibLoggingLevels.None || m_EventLoggingLevel == FLibLoggingLevels.None ||
-                DisableLogging)
+            // An EventLoggingLevel of None only keeps the message out of the event log below; the
+            // log file, the database and the mail still take it.
+            if (m_LoggingLevel == FLibLoggingLevels.None || DisableLogging)
                 return;
             if (FunctionName.Trim().Length > 0)
                 Message = FunctionName +
@@ -358,6 +359,7 @@ public sealed class FLibLogging
                     localLog = new EventLog(m_EventLogName) { Source = m_EventLogSource };
                 }
 
+                using (localLog)
                 switch (Level)
                 {
                     case FLibErrorLevels.Information:
@@ -480,7 +482,7 @@ public sealed class FLibLogging
                     break;
             }
 
-            var f = new StreamWriter(Logfile, true);
+            using var f = new StreamWriter(Logfile, true);
             f.Write(Text);
             f.Flush();
             f.Close();
@@ -528,8 +530,8 @@ public sealed class FLibLogging
                         true, FLibDateTimeAccessToken.Get());
                 else if (m_Log2SQL && FLibValidation.IsString(m_LogDBConnectionString))
                 {
-                    var c = new SqlConnection(m_LogDBConnectionString);
-                    var cmd = new SqlCommand(Statement, c);
+                    using var c = new SqlConnection(m_LogDBConnectionString);
+                    using var cmd = new SqlCommand(Statement, c);
                     c.Open();
                     cmd.ExecuteNonQuery();
                     if (c.State == System.Data.ConnectionState.Open)
@@ -540,11 +542,11 @@ public sealed class FLibLogging
             if (m_SendMailOnError &&
                 Level == FLibErrorLevels.Error)
             {
-                var smtpServer = new SmtpClient(m_MailServer);
+                using var smtpServer = new SmtpClient(m_MailServer);
                 smtpServer.Credentials = FLibValidation.IsString(m_MailUsername)
                     ? new System.Net.NetworkCredential(m_MailUsername, m_MailPassword)
                     : System.Net.CredentialCache.DefaultNetworkCredentials;
-                var mailMessage = new MailMessage();
+                using var mailMessage = new MailMessage();
                 mailMessage.From = new MailAddress(m_MailSender);
                 var RecipientArray = new string[] { };
                 if (m_MailRecipients.Contains(

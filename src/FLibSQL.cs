@@ -5,6 +5,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace FuncLib
 {
@@ -216,11 +217,9 @@ namespace FuncLib
                         // this connection, so each message is appended once.
                         sqlConnection.InfoMessage -= SqlConnection_InfoMessage;
                         sqlConnection.InfoMessage += SqlConnection_InfoMessage;
-                        // With this flag set, errors of low severity arrive as InfoMessage events
-                        // instead of exceptions. Such an error can then leave ExecuteNonQuery
-                        // without throwing and still be committed, and it shows up only in
-                        // Messages.
-                        sqlConnection.FireInfoMessageEventOnUserErrors = true;
+                        // With this flag off, only informational messages arrive as InfoMessage
+                        // events; an error throws, and the transaction is rolled back below.
+                        sqlConnection.FireInfoMessageEventOnUserErrors = false;
 
                         SqlTransaction transaction = sqlConnection.BeginTransaction();
 
@@ -249,12 +248,12 @@ namespace FuncLib
             }
             else
             {
-                // Without a transaction the handler is never attached, so Messages is always null
-                // on this path.
+                // Without a transaction the handler collects the messages on this connection too.
                 try
                 {
                     using (SqlConnection sqlConnection = new SqlConnection(SqlConnectionString))
                     {
+                        sqlConnection.InfoMessage += SqlConnection_InfoMessage;
                         using (var cmd = new SqlCommand(SqlCmd, sqlConnection))
                         {
                             sqlConnection.Open();
@@ -450,6 +449,12 @@ namespace FuncLib
             {
                 DataColumn dataColumn = new DataColumn();
                 dataColumn.ColumnName = dataRow["ColumnName"].ToString();
+                // A name that an earlier column has, as two joined tables give, is numbered as
+                // DataAdapter.Fill does: Name, Name1, Name2, ...
+                for (int n = 1; resultTable.Columns.Contains(dataColumn.ColumnName); n++)
+                {
+                    dataColumn.ColumnName = dataRow["ColumnName"].ToString() + n;
+                }
                 // The schema holds the full type name, such as System.Int32, so Type.GetType
                 // resolves it. A name it cannot resolve gives null and the column falls back to
                 // ADO.NET handling.
@@ -607,9 +612,9 @@ namespace FuncLib
             {
                 if (values == null || values.Length == 0)
                 {
-                    // With no values, the result is a whole-line SQL comment, so a WHERE built on
-                    // it has no condition left from this call.
-                    return "-- no rows for statement " + columnName + " in (" + columnName + " IN (NULL))";
+                    // With no values, the condition IN (NULL) matches no row; as below, a
+                    // trailing comment ends the line.
+                    return columnName + " IN (NULL) -- no rows for statement " + columnName + Environment.NewLine;
                 }
 
                 StringBuilder stringBuilder = new StringBuilder();
@@ -882,9 +887,9 @@ namespace FuncLib
                     }
                     else
                     {
-                        // Replace is case-sensitive: it only changes all-lowercase "where",
-                        // wherever it appears in the text, including inside literals.
-                        this.Where = this.Where.Replace("where", "WHERE");
+                        // Only a leading all-lowercase "where" is upper-cased; the same word
+                        // further on, as inside a literal, stays as it is.
+                        this.Where = Regex.Replace(this.Where, @"^(\s*)where", "$1WHERE");
                     }
 
                     stringBuilder.AppendLine(this.Where);
@@ -898,7 +903,7 @@ namespace FuncLib
                     }
                     else
                     {
-                        this.OrderBy = this.OrderBy.Replace("order by", "ORDER BY");
+                        this.OrderBy = Regex.Replace(this.OrderBy, @"^(\s*)order by", "$1ORDER BY");
                     }
 
                     stringBuilder.AppendLine(this.OrderBy);

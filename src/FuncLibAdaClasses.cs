@@ -332,9 +332,10 @@ namespace FuncLib
 			m_SqlCommand.Notification = null;
 			if (FLibValidation.IsString(m_ServiceName))
 			{
-				// The options string routes notifications to the named Service Broker service; the
-				// 0 means the subscription has no timeout set by this call.
-				m_SqlDependency = new SqlDependency(m_SqlCommand, "service=" + m_ServiceName + ";local database=database", 0);
+				// The options string routes notifications to the named Service Broker service in
+				// the connection's database; the 0 means the subscription has no timeout set by
+				// this call.
+				m_SqlDependency = new SqlDependency(m_SqlCommand, "service=" + m_ServiceName + ";local database=" + m_SqlConnection.Database, 0);
 			}
 			else
 			{

@@ -32,6 +32,9 @@ namespace FuncLib.Tests
             logging.LoggingLevel = FLibLoggingLevels.Errors;
             logging.LogEvent("Job", "warning is dropped", FLibErrorLevels.Warning);
             logging.LogEvent("Job", "disk failed", "at Disk.Check()", FLibErrorLevels.Error);
+            // No event log entries, the file still takes the message.
+            logging.EventLoggingLevel = FLibLoggingLevels.None;
+            logging.LogEvent("Job", "file only", FLibErrorLevels.Error);
             logging.LoggingLevel = FLibLoggingLevels.None;
             logging.LogEvent("Job", "nothing at all", FLibErrorLevels.Error);
 
@@ -40,6 +43,7 @@ namespace FuncLib.Tests
             Assert.Contains("disk nearly full", text);
             Assert.Contains("disk failed", text);
             Assert.Contains("at Disk.Check()", text);
+            Assert.Contains("file only", text);
             Assert.DoesNotContain("dropped", text);
             Assert.DoesNotContain("nothing at all", text);
             Assert.Contains(Environment.UserName, text);

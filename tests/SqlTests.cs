@@ -67,6 +67,11 @@ namespace FuncLib.Tests
             Assert.IsType<SqlException>(m_sql.FLibSQLException);
             Assert.Contains("NOT NULL", m_sql.FLibSQLException.Message);
             Assert.Equal("2", m_sql.GetSqlStringValue("SELECT COUNT(*) FROM Disks", db));
+
+            // The same through the overload that returns the server's messages.
+            Assert.Equal(-1, m_sql.ExecuteCommand("INSERT INTO Disks VALUES ('E', 300); INSERT INTO Disks VALUES (NULL, 400);", db, 30, true, out string messages));
+            Assert.IsType<SqlException>(m_sql.FLibSQLException);
+            Assert.Equal("2", m_sql.GetSqlStringValue("SELECT COUNT(*) FROM Disks", db));
         }
 
         [Fact]
@@ -91,6 +96,15 @@ namespace FuncLib.Tests
             Assert.Equal(2, table.Rows.Count);
             Assert.Equal(new object[] { "C", 100L, 0.5, new byte[] { 1, 2 } }, table.Rows[0].ItemArray);
             Assert.Equal(DBNull.Value, table.Rows[1]["Size"]);
+
+            // Joined tables give two columns of one name; the second is numbered as DataAdapter does.
+            table = m_sql.GetDataTable("SELECT a.Name, b.Name FROM Disks a JOIN Disks b ON b.Size = a.Size", db);
+            Assert.Null(m_sql.FLibSQLException);
+            Assert.Equal(new[] { "Name", "Name1" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new object[] { "C", "C" }, table.Rows.Cast<DataRow>().Single().ItemArray);
+            // An empty IN list matches no row.
+            Assert.Empty(m_sql.GetDataTable("SELECT Name FROM Disks WHERE " + FLibSQL.InSelectStatement.Get("Name", new string[0]) + "ORDER BY Name", db).Rows);
+            Assert.Null(m_sql.FLibSQLException);
 
             DataSet dataSet = m_sql.GetDataSet("SELECT Name, Size * 2 AS Twice FROM Disks WHERE Size IS NOT NULL", db);
             Assert.Equal(200L, dataSet.Tables[0].Rows.Cast<DataRow>().Single()["Twice"]);

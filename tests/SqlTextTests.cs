@@ -18,7 +18,7 @@ namespace FuncLib.Tests
                 FLibSQL.InSelectStatement.Get("Name", new[] { "O'Neil", null }));
             Assert.Equal(FLibSQL.InSelectStatement.Get("Id", new[] { "1" }), FLibSQL.InSelectStatement.Get("Id", new List<string> { "1" }));
             Assert.Equal(FLibSQL.InSelectStatement.Get("Id", new[] { "1" }), FLibSQL.InSelectStatement.Get("Id", new HashSet<string> { "1" }));
-            Assert.StartsWith("-- no rows", FLibSQL.InSelectStatement.Get("Id", new string[0]));
+            Assert.StartsWith("Id IN (NULL)", FLibSQL.InSelectStatement.Get("Id", new string[0]));
         }
 
         [Fact]
@@ -38,6 +38,10 @@ namespace FuncLib.Tests
             select.AddColumn("Size");
             Assert.Equal("SELECT [Name]" + NL + "      , [Size]" + NL + "FROM dbo.Disks" + NL + NL + " WHERE Size > 1" + NL + " ORDER BY Size" + NL, select.Get());
             Assert.Equal(select.Get(), select.Get());
+            // Only the leading keyword is upper-cased, not the same words inside the clause.
+            var literal = new FLibSQL.Statement(FLibSQL.Statement.Types.Select, "Disks") { Where = "where Note = 'somewhere'", OrderBy = "order by CASE Note WHEN 'reorder by size' THEN 0 END" };
+            literal.AddColumn("Note");
+            Assert.EndsWith(NL + "WHERE Note = 'somewhere'" + NL + "ORDER BY CASE Note WHEN 'reorder by size' THEN 0 END" + NL, literal.Get());
 
             var update = new FLibSQL.Statement(FLibSQL.Statement.Types.Update, "Disks") { Where = "where Id = 1" };
             update.AddColumn("Checked", new DateTime(2021, 3, 5, 9, 7, 3));
