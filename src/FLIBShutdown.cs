@@ -239,7 +239,7 @@ namespace FuncLib
 
                     pslogoffArgs = pslogoffArgs + " \"" + psLogoffExe + "\" " + Arguments;
                     this.m_flibProvider.Logging.LogEvent(methodHandle, "About to Logoff computer using '" + this.m_PSExecExe + "':- " + pslogoffArgs + ".", FLibErrorLevels.Information);
-                    var p1 = Process.Start(new ProcessStartInfo()
+                    using var p1 = Process.Start(new ProcessStartInfo()
                     {
                         CreateNoWindow = true,
                         FileName = this.m_PSExecExe,
@@ -281,7 +281,7 @@ namespace FuncLib
                     }
 
                     this.m_flibProvider.Logging.LogEvent(methodHandle, $"About to use '{psShutdownExe}' {Arguments}.", FLibErrorLevels.Information);
-                    var psExecProcess = System.Diagnostics.Process.Start(new ProcessStartInfo()
+                    using var psExecProcess = System.Diagnostics.Process.Start(new ProcessStartInfo()
                     {
                         FileName = psShutdownExe,
                         Arguments = Arguments,

@@ -90,7 +90,7 @@ namespace FuncLib
                 // quotes escaped before the name goes in; a service name like a\b'c becomes
                 // a\\b\'c.
                 managementPath.RelativePath = "Win32_Service.Name='" + ServiceName.Replace(@"\", @"\\").Replace("'", @"\'") + "'";
-                ManagementObject managementObject = new ManagementObject(managementPath);
+                using ManagementObject managementObject = new ManagementObject(managementPath);
 
 
                 string state = Convert.ToString(managementObject.GetPropertyValue("State"));
@@ -214,13 +214,14 @@ namespace FuncLib
                 }
                 // The name is swapped for the DNS host name before the rest of the checks run, so
                 // the ping, the WMI path and the log all use the resolved name.
-                ComputerName = computer.GetDNSHostName(ComputerName);
-                // An empty result means the name did not resolve. Here ComputerName is already
-                // empty, so the message carries no host name.
-                if (ComputerName.Trim().Length == 0)
+                string dnsHostName = computer.GetDNSHostName(ComputerName);
+                // An empty result means the name did not resolve; the message carries the name
+                // as given.
+                if (dnsHostName.Trim().Length == 0)
                 {
                     throw new Exception(ComputerName + @" $Is_Not_A_Valid_Computer$");
                 }
+                ComputerName = dnsHostName;
                 if (ServiceName == null || ServiceName.Trim().Length == 0)
                 {
                     throw new Exception("$Invalid_Service_Name");
@@ -264,16 +265,21 @@ namespace FuncLib
                 }
 
                 // Changing the start mode skips the Disabled and state checks, so it works
-                // whatever the service is currently doing, including when it is disabled.
+                // whatever the service is currently doing, including when it is disabled. A
+                // nonzero WMI return code, such as 21 for a mode it does not know, is a failure.
                 if (fLibServiceAction == FLibServiceActions.ChangeStartMode)
                 {
-                    managementObject.InvokeMethod(fLibServiceAction1, new object[1] { StartMode1 });
+                    uint returnValue = Convert.ToUInt32(managementObject.InvokeMethod(fLibServiceAction1, new object[1] { StartMode1 }));
+                    if (returnValue != 0)
+                    {
+                        throw new Exception(@"Service " + ServiceName + @" on " + ComputerName + @" $Service_State_Change_Failed, return code " + returnValue + ".");
+                    }
                 }
                 else
                 {
-                    // A disabled service refuses every state change here, so callers must change
-                    // the startup type before they can start it.
-                    if (serviceStartModes == FLibServiceStartModes.Disabled)
+                    // A disabled service cannot be started here, so callers must change the
+                    // startup type before they can start it; a running one can still be stopped.
+                    if (serviceStartModes == FLibServiceStartModes.Disabled && fLibServiceAction == FLibServiceActions.StartService)
                     {
                         throw new Exception(@"Service " + ServiceName + @" is $Disabled$ on " + ComputerName + @". $Service_State_Change_Failed");
                     }
@@ -324,15 +330,19 @@ namespace FuncLib
                         }
                     }
                     // The action's description is the WMI method name, so the enum description
-                    // must match a Win32_Service method exactly; the method's return value is not
-                    // read here.
-                    managementObject.InvokeMethod(fLibServiceAction1, null, null);
+                    // must match a Win32_Service method exactly; a nonzero return value, such as 4
+                    // for a request the service does not accept, is a failure.
+                    uint returnValue = Convert.ToUInt32(managementObject.InvokeMethod(fLibServiceAction1, null, null)["ReturnValue"]);
+                    if (returnValue != 0)
+                    {
+                        throw new Exception(@"Service " + ServiceName + @" on " + ComputerName + @" $Service_State_Change_Failed, return code " + returnValue + ".");
+                    }
 
 
                 }
 
-                // Reached only after the WMI call returns without throwing, so this log line marks
-                // a request that was sent, not a state change that has finished.
+                // Reached only after WMI accepted the request, so this log line marks a request
+                // that was taken, not a state change that has finished.
                 m_flibProvider.Logging.LogInfo(m, new object[4] { ComputerName, ServiceName, fLibServiceAction.ToString(), StartMode.ToString() }, true);
 
                 return @"CompletedSuccessfully";

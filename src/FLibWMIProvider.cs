@@ -131,13 +131,17 @@ namespace FuncLib
             }
             catch
             {
-                // When Kerberos was already off, the first failure is swallowed and
-                // CurrentManagementScope is left holding the scope that did not connect.
+                // When Kerberos was already off, there is nothing to retry and the first failure
+                // reaches the caller.
                 if (m_UseKerberosAuthentication == true)
                 {
                     m_UseKerberosAuthentication = false;
                     this.CurrentManagementScope = new ManagementScope(NameSpace, FLibHelper.GetConnectionOptions(m_UseKerberosAuthentication, NameSpace, false, m_flibProvider));
                     this.CurrentManagementScope.Connect();
+                }
+                else
+                {
+                    throw;
                 }
             }
         }
@@ -194,6 +198,10 @@ namespace FuncLib
 
                         this.CurrentManagementScope = new ManagementScope(NameSpace, con);
                         this.CurrentManagementScope.Connect();
+                    }
+                    else
+                    {
+                        throw;
                     }
                 }
             }
@@ -375,107 +383,101 @@ namespace FuncLib
         {
             DataTable dt = new DataTable();
 
-            // A null query throws here, outside both try blocks.
+            // A null query throws here.
             WMIQuery = WMIQuery.Trim();
 
-            // Any exception in this block silently ends the loop; rows added before it are kept
-            // and returned.
-            try
-            {
-                ObjectQuery managementObjectQuery = new ObjectQuery(WMIQuery);
-                ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(this.CurrentManagementScope, managementObjectQuery);
+            // An exception in this block, such as a value its column cannot take, reaches the
+            // caller: no table is returned as if it were complete.
+            ObjectQuery managementObjectQuery = new ObjectQuery(WMIQuery);
+            ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(this.CurrentManagementScope, managementObjectQuery);
 
-                foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+            foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+            {
+                PropertyDataCollection managementPropertyDataCollection = managementObject.Properties;
+                // Columns come from the first object only. Properties of other CIM types, such
+                // as Real32, Real64 or Reference, get no column and are dropped from every
+                // row.
+                if (dt.Columns.Count == 0)
                 {
-                    PropertyDataCollection managementPropertyDataCollection = managementObject.Properties;
-                    // Columns come from the first object only. Properties of other CIM types, such
-                    // as Real32, Real64 or Reference, get no column and are dropped from every
-                    // row.
-                    if (dt.Columns.Count == 0)
+                    foreach (PropertyData managementPropertyData in managementPropertyDataCollection)
                     {
-                        foreach (PropertyData managementPropertyData in managementPropertyDataCollection)
+                        if (managementPropertyData.Type == CimType.String)
                         {
-                            if (managementPropertyData.Type == CimType.String)
-                            {
-                                dt.Columns.Add(managementPropertyData.Name, typeof(string));
-                            }
-                            else if (managementPropertyData.Type == CimType.Boolean)
-                            {
-                                dt.Columns.Add(managementPropertyData.Name, typeof(bool));
-                            }
-                            else if (managementPropertyData.Type == CimType.DateTime)
-                            {
-                                dt.Columns.Add(managementPropertyData.Name, typeof(DateTime));
-                            }
-                            else if (managementPropertyData.Type == CimType.UInt8 || managementPropertyData.Type == CimType.UInt16 || managementPropertyData.Type == CimType.UInt32 || managementPropertyData.Type == CimType.UInt64)
-                            {
-                                // Every unsigned width widens to UInt64 and every signed width to
-                                // Int64, so a UInt8 and a UInt32 property land in columns of the
-                                // same type.
-                                dt.Columns.Add(managementPropertyData.Name, typeof(UInt64));
-                            }
-                            else if (managementPropertyData.Type == CimType.SInt8 || managementPropertyData.Type == CimType.SInt16 || managementPropertyData.Type == CimType.SInt32 || managementPropertyData.Type == CimType.SInt64)
-                            {
-                                dt.Columns.Add(managementPropertyData.Name, typeof(Int64));
-                            }
+                            dt.Columns.Add(managementPropertyData.Name, typeof(string));
+                        }
+                        else if (managementPropertyData.Type == CimType.Boolean)
+                        {
+                            dt.Columns.Add(managementPropertyData.Name, typeof(bool));
+                        }
+                        else if (managementPropertyData.Type == CimType.DateTime)
+                        {
+                            dt.Columns.Add(managementPropertyData.Name, typeof(DateTime));
+                        }
+                        else if (managementPropertyData.Type == CimType.UInt8 || managementPropertyData.Type == CimType.UInt16 || managementPropertyData.Type == CimType.UInt32 || managementPropertyData.Type == CimType.UInt64)
+                        {
+                            // Every unsigned width widens to UInt64 and every signed width to
+                            // Int64, so a UInt8 and a UInt32 property land in columns of the
+                            // same type.
+                            dt.Columns.Add(managementPropertyData.Name, typeof(UInt64));
+                        }
+                        else if (managementPropertyData.Type == CimType.SInt8 || managementPropertyData.Type == CimType.SInt16 || managementPropertyData.Type == CimType.SInt32 || managementPropertyData.Type == CimType.SInt64)
+                        {
+                            dt.Columns.Add(managementPropertyData.Name, typeof(Int64));
                         }
                     }
-
-                    DataRow managementDataRow = dt.NewRow();
-
-                    for (int i = 0; i < dt.Columns.Count; i++)
-                    {
-                        // A null property value leaves the cell as DBNull.
-                        if (dt.Columns[i].DataType.FullName == "System.String" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
-                        {
-                            // String arrays are joined with ", " after each element is trimmed,
-                            // e.g. { " a", "b " } becomes "a, b".
-                            if (managementObject.GetPropertyValue(dt.Columns[i].ColumnName).GetType().FullName == "System.String[]")
-                            {
-                                managementDataRow[dt.Columns[i].ColumnName] = string.Empty;
-                                string[] data = (String[])managementObject.GetPropertyValue(dt.Columns[i].ColumnName);
-                                for (int j = 0; j < data.Length; j++)
-                                {
-                                    managementDataRow[dt.Columns[i].ColumnName] += data[j].Trim();
-                                    if (j < data.Length - 1)
-                                    {
-                                        managementDataRow[dt.Columns[i].ColumnName] += ", ";
-                                    }
-                                }
-
-                            }
-                            else
-                            {
-                                managementDataRow[dt.Columns[i].ColumnName] = managementObject.GetPropertyValue(dt.Columns[i].ColumnName).ToString();
-                            }
-
-                        }
-                        else if (dt.Columns[i].DataType.FullName == "System.Boolean" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
-                        {
-                            managementDataRow[dt.Columns[i].ColumnName] = FLibConverter.StringToBool(managementObject.GetPropertyValue(dt.Columns[i].ColumnName).ToString());
-                        }
-                        else if (dt.Columns[i].DataType.FullName == "System.DateTime" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
-                        {
-                            // The value arrives as a DMTF datetime string and is converted by
-                            // ManagementDateTimeConverter.
-                            managementDataRow[dt.Columns[i].ColumnName] = ManagementDateTimeConverter.ToDateTime(managementObject.GetPropertyValue(dt.Columns[i].ColumnName).ToString());
-                        }
-                        else if (dt.Columns[i].DataType.FullName == "System.UInt64" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
-                        {
-                            // An array value cannot be converted to a single number; the exception
-                            // ends the loop through the catch above.
-                            managementDataRow[dt.Columns[i].ColumnName] = Convert.ToUInt64(managementObject.GetPropertyValue(dt.Columns[i].ColumnName));
-                        }
-                        else if (dt.Columns[i].DataType.FullName == "System.Int64" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
-                        {
-                            managementDataRow[dt.Columns[i].ColumnName] = Convert.ToInt64(managementObject.GetPropertyValue(dt.Columns[i].ColumnName));
-                        }
-                    }
-                    dt.Rows.Add(managementDataRow);
                 }
-            }
-            catch
-            {
+
+                DataRow managementDataRow = dt.NewRow();
+
+                for (int i = 0; i < dt.Columns.Count; i++)
+                {
+                    // A null property value leaves the cell as DBNull.
+                    if (dt.Columns[i].DataType.FullName == "System.String" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
+                    {
+                        // String arrays are joined with ", " after each element is trimmed,
+                        // e.g. { " a", "b " } becomes "a, b".
+                        if (managementObject.GetPropertyValue(dt.Columns[i].ColumnName).GetType().FullName == "System.String[]")
+                        {
+                            managementDataRow[dt.Columns[i].ColumnName] = string.Empty;
+                            string[] data = (String[])managementObject.GetPropertyValue(dt.Columns[i].ColumnName);
+                            for (int j = 0; j < data.Length; j++)
+                            {
+                                managementDataRow[dt.Columns[i].ColumnName] += data[j].Trim();
+                                if (j < data.Length - 1)
+                                {
+                                    managementDataRow[dt.Columns[i].ColumnName] += ", ";
+                                }
+                            }
+
+                        }
+                        else
+                        {
+                            managementDataRow[dt.Columns[i].ColumnName] = managementObject.GetPropertyValue(dt.Columns[i].ColumnName).ToString();
+                        }
+
+                    }
+                    else if (dt.Columns[i].DataType.FullName == "System.Boolean" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
+                    {
+                        managementDataRow[dt.Columns[i].ColumnName] = FLibConverter.StringToBool(managementObject.GetPropertyValue(dt.Columns[i].ColumnName).ToString());
+                    }
+                    else if (dt.Columns[i].DataType.FullName == "System.DateTime" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
+                    {
+                        // The value arrives as a DMTF datetime string and is converted by
+                        // ManagementDateTimeConverter.
+                        managementDataRow[dt.Columns[i].ColumnName] = ManagementDateTimeConverter.ToDateTime(managementObject.GetPropertyValue(dt.Columns[i].ColumnName).ToString());
+                    }
+                    else if (dt.Columns[i].DataType.FullName == "System.UInt64" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
+                    {
+                        // An array value cannot be converted to a single number; the exception
+                        // reaches the caller.
+                        managementDataRow[dt.Columns[i].ColumnName] = Convert.ToUInt64(managementObject.GetPropertyValue(dt.Columns[i].ColumnName));
+                    }
+                    else if (dt.Columns[i].DataType.FullName == "System.Int64" && managementObject.GetPropertyValue(dt.Columns[i].ColumnName) != null)
+                    {
+                        managementDataRow[dt.Columns[i].ColumnName] = Convert.ToInt64(managementObject.GetPropertyValue(dt.Columns[i].ColumnName));
+                    }
+                }
+                dt.Rows.Add(managementDataRow);
             }
 
             // WMI returns properties in its own order, not the SELECT order. This block rebuilds
@@ -658,35 +660,29 @@ namespace FuncLib
         /// <summary>
         /// Creates a new instance of the class at managementPath in managementScope and copies
         /// every source property onto it by name. Properties the target rejects are skipped one at
-        /// a time. Any other failure, including Put, is swallowed, so the caller cannot tell
-        /// whether the copy was written. A null source does nothing.
+        /// a time. Any other failure, including Put, reaches the caller, so nothing is written
+        /// without the caller knowing. A null source does nothing.
         /// </summary>
         public static void ManagementObjectCopy(ManagementBaseObject managementBaseObject, ManagementScope managementScope, ManagementPath managementPath)
         {
             if (managementBaseObject != null)
             {
-                try
-                {
-                    ManagementObject destMO = new ManagementObject();
+                ManagementObject destMO = new ManagementObject();
 
-                    ManagementClass managementClass = new ManagementClass(managementScope, managementPath, GetObjectGetOptions());
-                    destMO = managementClass.CreateInstance();
-                    foreach (PropertyData prop in managementBaseObject.Properties)
+                ManagementClass managementClass = new ManagementClass(managementScope, managementPath, GetObjectGetOptions());
+                destMO = managementClass.CreateInstance();
+                foreach (PropertyData prop in managementBaseObject.Properties)
+                {
+                    try
                     {
-                        try
-                        {
-                            destMO.Properties[prop.Name].Value = prop.Value;
-                        }
-                        catch
-                        {
-                        }
+                        destMO.Properties[prop.Name].Value = prop.Value;
                     }
+                    catch
+                    {
+                    }
+                }
 
-                    destMO.Put();
-                }
-                catch
-                {
-                }
+                destMO.Put();
             }
         }
 

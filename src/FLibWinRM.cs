@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Diagnostics;
+using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using System.Reflection;
 using System.Security;
+using System.Text.RegularExpressions;
 
 namespace FuncLib
 {
@@ -545,10 +547,27 @@ namespace FuncLib
                 }
             }
 
-            var process = System.Diagnostics.Process.Start(new ProcessStartInfo
+            // The list is read first: a host that is in it already is trusted, any other is
+            // added to the hosts that are there, which the set call below would replace.
+            using var list = System.Diagnostics.Process.Start(new ProcessStartInfo
             {
                 FileName = "winrm.cmd",
-                Arguments = "set winrm/config/client @{TrustedHosts=\"" + this.ComputerName + "\"}",
+                Arguments = "get winrm/config/client",
+                CreateNoWindow = true,
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            string trustedHosts = Regex.Match(list.StandardOutput.ReadToEnd(), @"TrustedHosts\s*=\s*(\S*)").Groups[1].Value;
+            list.WaitForExit();
+            if (trustedHosts.Split(',').Contains(this.ComputerName, StringComparer.OrdinalIgnoreCase))
+                return true;
+            if (trustedHosts.Length > 0)
+                trustedHosts += ",";
+
+            using var process = System.Diagnostics.Process.Start(new ProcessStartInfo
+            {
+                FileName = "winrm.cmd",
+                Arguments = "set winrm/config/client @{TrustedHosts=\"" + trustedHosts + this.ComputerName + "\"}",
                 WindowStyle = ProcessWindowStyle.Hidden
             });
             process.WaitForExit();

@@ -32,10 +32,18 @@ namespace FuncLib.Tests
             Assert.Null(winrm.Exception);
             Assert.Equal(new[] { "first", "second it's \"quoted\"" }, winrm.PSObjectCollection.Select(o => o.ToString()));
 
+            // With a user name the computer joins the trusted hosts, which keep their entries.
+            var trustedHosts = Path.GetTempFileName();
+            File.WriteAllText(trustedHosts, "server01");
+            Environment.SetEnvironmentVariable("FUNCLIB_WINRM_TRUSTEDHOSTS", trustedHosts);
             winrm.UserName = "admin";
             winrm.Password = "secret";
             winrm.GetResultString = true;
             Assert.True(winrm.RunPowerShellScript(), winrm.Exception?.ToString());
+            Assert.True(winrm.RunPowerShellScript(), winrm.Exception?.ToString());
+            Assert.Equal("server01,localhost", File.ReadAllText(trustedHosts));
+            Environment.SetEnvironmentVariable("FUNCLIB_WINRM_TRUSTEDHOSTS", null);
+            File.Delete(trustedHosts);
             Assert.Single(winrm.PSObjectCollection);
             Assert.Equal("first\nsecond \n", winrm.GetScriptResultString());
             Assert.Equal("first\nsecond \n", FLibWinRM.GetScriptResultString(winrm.PSObjectCollection));

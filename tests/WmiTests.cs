@@ -55,6 +55,12 @@ namespace FuncLib.Tests
             Assert.Equal(-5L, row["Offset"]);
             Assert.Equal("system, boot", row["Labels"]);
             Assert.Empty(wmi.GetManagementDatatable("SELECT * FROM FuncLib_TestDisk WHERE Name = 'None'").Columns);
+            // A value that its column cannot take is an error, not a short table.
+            ManagementObject disk = wmi.GetManagementClass("FuncLib_TestDisk").CreateInstance();
+            disk["Name"] = "ArrayDisk";
+            disk["Size"] = new ulong[] { 1, 2 };
+            disk.Put();
+            Assert.ThrowsAny<Exception>(() => wmi.GetManagementDatatable("SELECT Name, Size FROM FuncLib_TestDisk WHERE Name = 'ArrayDisk'"));
         }
 
         [Fact]
@@ -188,6 +194,11 @@ namespace FuncLib.Tests
             Assert.Equal("Manual", Provider().GetValue("SELECT StartMode FROM Win32_Service WHERE Name='FuncLibSvc'", "StartMode"));
             Assert.Equal("CompletedSuccessfully", service.ChangeStartupType(Machine, "FuncLibSvc", FLibServiceStartModes.Auto));
             Assert.Equal("CompletedSuccessfully", service.Start(Machine, "FuncLibSvc"));
+            // A start mode or a request that WMI refuses (21, 4) is no success.
+            Assert.NotEqual("CompletedSuccessfully", service.ChangeStartupType(Machine, "FuncLibSvc", FLibServiceStartModes.UNDEFINED));
+            StoreService(Provider(), "FuncLibPausedSvc", "Paused");
+            Provider().SetValue(new ManagementPath("Win32_Service.Name='FuncLibPausedSvc'"), "AcceptPause", "false");
+            Assert.Contains("$Service_State_Change_Failed", service.Resume(Machine, "FuncLibPausedSvc"));
 
             Assert.NotEqual("CompletedSuccessfully", service.Start(Machine, "NoSuchService"));
             Assert.Equal(FLibServiceStates.UNDEFINED, service.State(Machine, "NoSuchService"));

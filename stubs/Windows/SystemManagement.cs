@@ -10,7 +10,8 @@
 // - Win32_ComputerSystem (this machine's name, not in a domain), Win32_TimeZone (the local time
 //   zone), Win32_OperatingSystem (a plain WindowsDirectory) are there from the start;
 //   Win32_PingStatus pings the Address of the WHERE clause for real; Win32_Service instances are
-//   the ones a caller stored, and their methods change State / StartMode; StdRegProv works on
+//   the ones a caller stored, and their methods change State / StartMode (a service whose
+//   AcceptStop or AcceptPause is false refuses stop, or pause and resume, with 4); StdRegProv works on
 //   this machine's registry through Microsoft.Win32.Registry (which Mono keeps locally);
 // - ManagementDateTimeConverter converts DMTF date texts both ways.
 using System.Collections;
@@ -266,9 +267,12 @@ namespace System.Management
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
-    public class ManagementBaseObject
+    public class ManagementBaseObject : IDisposable
     {
         internal ManagementBaseObject() { Properties = new PropertyDataCollection(); }
+
+        // An object holds no connection here: the repository is in memory.
+        public void Dispose() { }
 
         public PropertyDataCollection Properties { get; private set; }
 
@@ -563,6 +567,15 @@ namespace System.Management
                 target.Get();
             if (!Is(target, "Win32_Service") || target.Stored == null)
                 throw new ManagementException("Method not supported: " + method);
+            // 4 is WMI's Invalid Service Control: a service whose AcceptStop or AcceptPause is
+            // false refuses stop, or pause and resume.
+            string accept = method.Equals("StopService", StringComparison.OrdinalIgnoreCase) ? "AcceptStop"
+                : method.Equals("PauseService", StringComparison.OrdinalIgnoreCase) || method.Equals("ResumeService", StringComparison.OrdinalIgnoreCase) ? "AcceptPause" : null;
+            if (accept != null && target.Stored.Properties.Contains(accept) && !Convert.ToBoolean(target.Stored[accept]))
+            {
+                result["ReturnValue"] = 4u;
+                return result;
+            }
             switch (method.ToLowerInvariant())
             {
                 case "startservice": target.Stored["State"] = "Running"; break;
