@@ -265,15 +265,11 @@ namespace FuncLib
                 }
 
                 // Changing the start mode skips the Disabled and state checks, so it works
-                // whatever the service is currently doing, including when it is disabled. A
-                // nonzero WMI return code, such as 21 for a mode it does not know, is a failure.
+                // whatever the service is currently doing, including when it is disabled.
+                uint returnValue;
                 if (fLibServiceAction == FLibServiceActions.ChangeStartMode)
                 {
-                    uint returnValue = Convert.ToUInt32(managementObject.InvokeMethod(fLibServiceAction1, new object[1] { StartMode1 }));
-                    if (returnValue != 0)
-                    {
-                        throw new Exception(@"Service " + ServiceName + @" on " + ComputerName + @" $Service_State_Change_Failed, return code " + returnValue + ".");
-                    }
+                    returnValue = Convert.ToUInt32(managementObject.InvokeMethod(fLibServiceAction1, new object[1] { StartMode1 }));
                 }
                 else
                 {
@@ -330,15 +326,17 @@ namespace FuncLib
                         }
                     }
                     // The action's description is the WMI method name, so the enum description
-                    // must match a Win32_Service method exactly; a nonzero return value, such as 4
-                    // for a request the service does not accept, is a failure.
-                    uint returnValue = Convert.ToUInt32(managementObject.InvokeMethod(fLibServiceAction1, null, null)["ReturnValue"]);
-                    if (returnValue != 0)
-                    {
-                        throw new Exception(@"Service " + ServiceName + @" on " + ComputerName + @" $Service_State_Change_Failed, return code " + returnValue + ".");
-                    }
+                    // must match a Win32_Service method exactly.
+                    returnValue = Convert.ToUInt32(managementObject.InvokeMethod(fLibServiceAction1, null, null)["ReturnValue"]);
 
 
+                }
+
+                // A nonzero WMI return code, such as 21 for a start mode it does not know or 4 for
+                // a request the service does not accept, is a failure.
+                if (returnValue != 0)
+                {
+                    throw new Exception(@"Service " + ServiceName + @" on " + ComputerName + @" $Service_State_Change_Failed, return code " + returnValue + ".");
                 }
 
                 // Reached only after WMI accepted the request, so this log line marks a request
