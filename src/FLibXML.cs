@@ -684,9 +684,9 @@ namespace FuncLib
                     }
                 }
 
-                if (CData == true)
+                // With attributes only, the content stays; else it is replaced with the CDATA Section
+                if (CData == true && (!string.IsNullOrEmpty(xNodeValue) || xNodeAttributes == null || xNodeAttributes.Length == 0))
                 {
-                    // Replace the content with the CDATA Section
                     xEdit.InnerXml = string.Empty;
                     xEdit.AppendChild(xDoc.CreateCDataSection(xNodeValue));
                 }

@@ -61,6 +61,9 @@ namespace FuncLib.Tests
             // CDATA replaces the content too.
             Assert.True(FLibXML.XMLNodeModify(ref document, "/computers/computer[3]", "<new>", true));
             Assert.Equal("<computer><![CDATA[<new>]]></computer>", document.SelectSingleNode("/computers/computer[3]").OuterXml);
+            // Attributes only with CDATA: the content stays.
+            Assert.True(FLibXML.XMLNodeModify(ref document, "/computers/computer[3]", new[] { "name=C" }, true));
+            Assert.Equal("<computer name=\"C\"><![CDATA[<new>]]></computer>", document.SelectSingleNode("/computers/computer[3]").OuterXml);
             Assert.False(FLibXML.XMLNodeModify(ref document, "/computers/none", "x"));
 
             Assert.True(FLibXML.XMLElementAdd(ref document, "/computers", "disk", "<size>5</size>"));
