@@ -72,29 +72,29 @@ namespace FuncLib {
       try {
         // Searches start from the DNS host name of the domain controller that rootDSE reports, not
         // from a fixed base path.
-        string path1 =
+        string dnsHostName =
             new DirectoryEntry("LDAP://rootDSE").Invoke(
                     "Get",
                     new object[] { "dnsHostName" })
                 .ToString();
 
-        DirectorySearcher directorySearcher1 =
-            new DirectorySearcher(new DirectoryEntry("LDAP://" + path1));
-        directorySearcher1.Filter = "(SAMAccountName=" + EscapeLdapFilterValue(UserName) + ")";
-        directorySearcher1.SearchScope = SearchScope.Subtree;
+        DirectorySearcher directorySearcher =
+            new DirectorySearcher(new DirectoryEntry("LDAP://" + dnsHostName));
+        directorySearcher.Filter = "(SAMAccountName=" + EscapeLdapFilterValue(UserName) + ")";
+        directorySearcher.SearchScope = SearchScope.Subtree;
         // FindOne returns null when no account has this SAMAccountName, and the dereference then
         // throws; the catch turns that into false.
-        string path2 =
-            directorySearcher1.FindOne().GetDirectoryEntry().Invoke("Get", new object[] { "distinguishedName" })
+        string userDistinguishedName =
+            directorySearcher.FindOne().GetDirectoryEntry().Invoke("Get", new object[] { "distinguishedName" })
                 .ToString();
 
-        directorySearcher1.Filter = "(&(objectCategory=group)(objectClass=group)(cn=" + EscapeLdapFilterValue(GroupName) + "))";
-        directorySearcher1.SearchScope = SearchScope.Subtree;
-        DirectoryEntry directoryEntry = directorySearcher1.FindOne().GetDirectoryEntry();
+        directorySearcher.Filter = "(&(objectCategory=group)(objectClass=group)(cn=" + EscapeLdapFilterValue(GroupName) + "))";
+        directorySearcher.SearchScope = SearchScope.Subtree;
+        DirectoryEntry groupEntry = directorySearcher.FindOne().GetDirectoryEntry();
         // The group's member attribute holds distinguished names, which is why the user's DN is
         // looked up first and not its account name.
-        directoryEntry.Properties["member"].Add(path2);
-        directoryEntry.CommitChanges();
+        groupEntry.Properties["member"].Add(userDistinguishedName);
+        groupEntry.CommitChanges();
 
         m_flibProvider.Logging.LogInfo(currentMethod, new[] { UserName, GroupName }, true);
         return true;
@@ -110,7 +110,7 @@ namespace FuncLib {
     public static bool ComputerExists(string ComputerName) {
       // Any failure, including no match, returns false; this static method writes no log entry.
       try {
-        string path1 =
+        string dnsHostName =
             new DirectoryEntry("LDAP://rootDSE").Invoke(
                     "Get",
                     new object[] { "dnsHostName" })
@@ -119,7 +119,7 @@ namespace FuncLib {
         // A found entry has a non-empty NativeGuid, so IsString on it stands for "the computer
         // exists".
         return FLibValidation.IsString(
-            new DirectorySearcher(new DirectoryEntry("LDAP://" + path1)) {
+            new DirectorySearcher(new DirectoryEntry("LDAP://" + dnsHostName)) {
               Filter =
                                                     "(&(objectCategory=computer)(objectClass=computer)(cn=" +
                                                     EscapeLdapFilterValue(ComputerName) + "))",
@@ -141,33 +141,33 @@ namespace FuncLib {
       try {
         // The OU path comes from the location of the running machine's own computer object, so
         // accounts are created next to that machine's OU.
-        DirectoryEntry directoryEntry1 = new DirectoryEntry(GetOUPath(FLibOUType));
-        DirectoryEntry directoryEntry2 =
-            directoryEntry1.Children.Add("CN=" + Username, "user");
+        DirectoryEntry ouEntry = new DirectoryEntry(GetOUPath(FLibOUType));
+        DirectoryEntry userEntry =
+            ouEntry.Children.Add("CN=" + Username, "user");
 
-        directoryEntry2.Properties["samAccountName"].Value = Username;
-        directoryEntry2.Properties["Description"].Value = Description;
+        userEntry.Properties["samAccountName"].Value = Username;
+        userEntry.Properties["Description"].Value = Description;
         // The object has to be committed first, because userAccountControl only has a value to
         // read back once the directory has created the account.
-        directoryEntry2.CommitChanges();
+        userEntry.CommitChanges();
 
         // Each XOR toggles a single flag bit, so the result depends on the value the directory
         // assigns at creation. For example, 0x202 ^ 0x2 gives 0x200.
-        int num = (int)directoryEntry2.Properties["userAccountControl"].Value;
-        directoryEntry2.Properties["userAccountControl"].Value = num ^ 0x2;
-        directoryEntry2.CommitChanges();
+        int userAccountControl = (int)userEntry.Properties["userAccountControl"].Value;
+        userEntry.Properties["userAccountControl"].Value = userAccountControl ^ 0x2;
+        userEntry.CommitChanges();
         // The value is read again before every toggle, so each step starts from the committed
         // state.
-        num = (int)directoryEntry2.Properties["userAccountControl"].Value;
-        directoryEntry2.Properties["userAccountControl"].Value = num ^ 0x40;
-        directoryEntry2.CommitChanges();
-        num = (int)directoryEntry2.Properties["userAccountControl"].Value;
-        directoryEntry2.Properties["userAccountControl"].Value = num ^ 0x10000;
-        directoryEntry2.CommitChanges();
+        userAccountControl = (int)userEntry.Properties["userAccountControl"].Value;
+        userEntry.Properties["userAccountControl"].Value = userAccountControl ^ 0x40;
+        userEntry.CommitChanges();
+        userAccountControl = (int)userEntry.Properties["userAccountControl"].Value;
+        userEntry.Properties["userAccountControl"].Value = userAccountControl ^ 0x10000;
+        userEntry.CommitChanges();
         // The password is set only after the account exists in the directory. If this call fails,
         // the account stays behind and the method returns false.
-        directoryEntry2.Invoke("SetPassword", new object[] { Password });
-        directoryEntry2.CommitChanges();
+        userEntry.Invoke("SetPassword", new object[] { Password });
+        userEntry.CommitChanges();
 
         m_flibProvider.Logging.LogInfo(
             currentMethod,
@@ -189,22 +189,22 @@ namespace FuncLib {
     public bool CreateGroup(FLibLDAPGroupTypes Type, string GroupName, string Description, FLibOUTypes FLibOUType) {
       RuntimeMethodHandle currentMethod = MethodBase.GetCurrentMethod().MethodHandle;
       try {
-        DirectoryEntry directoryEntry = new DirectoryEntry(GetOUPath(FLibOUType));
-        DirectoryEntry child = directoryEntry.Children.Add("CN=" + GroupName, "group");
-        child.Properties["samAccountName"].Value = GroupName;
+        DirectoryEntry ouEntry = new DirectoryEntry(GetOUPath(FLibOUType));
+        DirectoryEntry groupEntry = ouEntry.Children.Add("CN=" + GroupName, "group");
+        groupEntry.Properties["samAccountName"].Value = GroupName;
         // Only the domain-local and global types are handled; any other type returns false before
         // anything is committed.
         if (Type == FLibLDAPGroupTypes.ADS_GROUP_TYPE_DOMAIN_LOCAL_GROUP) {
           // 0x80000004 and 0x80000002 carry the high bit 0x80000000 together with the scope bit.
           // groupType is a signed 32-bit integer, so they go in as the ints they make.
-          child.Properties["groupType"].Add(unchecked((int)0x80000004));
+          groupEntry.Properties["groupType"].Add(unchecked((int)0x80000004));
         } else if (Type == FLibLDAPGroupTypes.ADS_GROUP_TYPE_GLOBAL_GROUP) {
-          child.Properties["groupType"].Add(unchecked((int)0x80000002));
+          groupEntry.Properties["groupType"].Add(unchecked((int)0x80000002));
         } else
           return false;
 
-        child.Properties["Description"].Value = Description;
-        child.CommitChanges();
+        groupEntry.Properties["Description"].Value = Description;
+        groupEntry.CommitChanges();
         m_flibProvider.Logging.LogInfo(
             currentMethod,
             new[] { Type.ToString(), GroupName, Description, FLibOUType.ToString() },
@@ -226,12 +226,12 @@ namespace FuncLib {
         // The object is removed only if the entry at this path is found. A missing entry still
         // logs and returns true.
         if (this.Exists(this.GetOUPath(FLibOUType).Replace("LDAP://", "LDAP://CN=" + CN + ","))) {
-          DirectoryEntry directoryEntry = new DirectoryEntry(this.GetOUPath(FLibOUType));
+          DirectoryEntry ouEntry = new DirectoryEntry(this.GetOUPath(FLibOUType));
 
           // The existence check above and Children.Find both look for CN=<CN> in the OU.
-          DirectoryEntry child = directoryEntry.Children.Find("CN=" + CN);
+          DirectoryEntry child = ouEntry.Children.Find("CN=" + CN);
           if (child != null) {
-            directoryEntry.Children.Remove(child);
+            ouEntry.Children.Remove(child);
           }
         }
 
@@ -251,19 +251,19 @@ namespace FuncLib {
     public bool Exists(string ADSPath) {
       RuntimeMethodHandle currentMethod = MethodBase.GetCurrentMethod().MethodHandle;
       try {
-        bool flag = false;
+        bool exists = false;
         DirectoryEntry directoryEntry = new DirectoryEntry(ADSPath);
 
         // A bound entry yields a non-empty NativeGuid. For a path that does not exist, the
         // property throws, and the catch returns false.
         if (FLibValidation.IsString(directoryEntry.NativeGuid)) {
-          flag = true;
+          exists = true;
         } else {
-          flag = false;
+          exists = false;
         }
 
-        m_flibProvider.Logging.LogInfo(currentMethod, new[] { ADSPath }, flag);
-        return flag;
+        m_flibProvider.Logging.LogInfo(currentMethod, new[] { ADSPath }, exists);
+        return exists;
       } catch (Exception ex) {
         m_flibProvider.Logging.LogEvent(currentMethod, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
         return false;
@@ -275,25 +275,25 @@ namespace FuncLib {
     public string GetCurrentADSPath() {
       RuntimeMethodHandle currentMethod = MethodBase.GetCurrentMethod().MethodHandle;
       try {
-        string path1 =
+        string dnsHostName =
             new DirectoryEntry("LDAP://rootDSE").Invoke(
                     "Get",
                     new object[] { "dnsHostName" })
                 .ToString();
 
         // Unlike the other filters, the machine name is inserted without escaping.
-        SearchResult path =
-            new DirectorySearcher(new DirectoryEntry("LDAP://" + path1)) {
+        SearchResult searchResult =
+            new DirectorySearcher(new DirectoryEntry("LDAP://" + dnsHostName)) {
               Filter =
                                                     "(&(objectCategory=computer)(objectClass=computer)(cn=" +
                                                     Environment.MachineName + "))",
               SearchScope = SearchScope.Subtree
             }.FindOne();
 
-        // If no computer object matches, path is null and this line throws; the caller then
+        // If no computer object matches, searchResult is null and this line throws; the caller then
         // receives an empty string.
-        m_flibProvider.Logging.LogInfo(currentMethod, new[] { "" }, path.Path);
-        return path.Path;
+        m_flibProvider.Logging.LogInfo(currentMethod, new[] { "" }, searchResult.Path);
+        return searchResult.Path;
       } catch (Exception ex) {
         m_flibProvider.Logging.LogEvent(currentMethod, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
         return string.Empty;
@@ -307,7 +307,7 @@ namespace FuncLib {
     public string GetLDAPPath(string LDAPName, FLibLDAPTypes FLibLDAPType) {
       RuntimeMethodHandle currentMethod = MethodBase.GetCurrentMethod().MethodHandle;
       try {
-        var flag = string.Empty;
+        var ldapPath = string.Empty;
         // With no search root, the searcher uses the default naming context of the current domain.
         var directorySearcher = new DirectorySearcher();
         switch (FLibLDAPType) {
@@ -328,7 +328,7 @@ namespace FuncLib {
         directorySearcher.SearchScope = SearchScope.Subtree;
         var searchResult = directorySearcher.FindOne();
         if (searchResult != null) {
-          flag = searchResult.Path;
+          ldapPath = searchResult.Path;
         }
 
         if (searchResult != null) {
@@ -337,7 +337,7 @@ namespace FuncLib {
           m_flibProvider.Logging.LogInfo(currentMethod, new[] { LDAPName, FLibLDAPType.ToString() }, false);
         }
 
-        return flag;
+        return ldapPath;
       } catch (Exception ex) {
         m_flibProvider.Logging.LogEvent(currentMethod, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
         return string.Empty;
@@ -351,17 +351,17 @@ namespace FuncLib {
     public string GetNT4DomainName() {
       RuntimeMethodHandle currentMethod = MethodBase.GetCurrentMethod().MethodHandle;
       try {
-        var s = string.Empty;
-        var current = new DirectoryEntry("LDAP://rootDSE");
+        var domain = string.Empty;
+        var rootDse = new DirectoryEntry("LDAP://rootDSE");
         // This overload binds to the domain controller's host name and returns the first DC=
         // component of that entry's distinguishedName in upper case, as the overload below does.
         // For DC=CORP,DC=LOCAL the result is "CORP".
-        var rootDSE = current.Invoke("Get", "dnsHostName").ToString();
-        var entry = new DirectoryEntry("LDAP://" + rootDSE);
-        s = entry.Invoke("Get", "distinguishedName").ToString().ToUpper().Split(',')[0].Replace("DC=", null).Trim();
+        var dnsHostName = rootDse.Invoke("Get", "dnsHostName").ToString();
+        var entry = new DirectoryEntry("LDAP://" + dnsHostName);
+        domain = entry.Invoke("Get", "distinguishedName").ToString().ToUpper().Split(',')[0].Replace("DC=", null).Trim();
 
-        m_flibProvider.Logging.LogInfo(currentMethod, new[] { "" }, s);
-        return s;
+        m_flibProvider.Logging.LogInfo(currentMethod, new[] { "" }, domain);
+        return domain;
       } catch (Exception ex) {
         m_flibProvider.Logging.LogEvent(currentMethod, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
         return string.Empty;
@@ -414,12 +414,12 @@ namespace FuncLib {
       RuntimeMethodHandle currentMethod = MethodBase.GetCurrentMethod().MethodHandle;
       try {
         var currentADSPath = this.GetCurrentADSPath();
-        var str1 = string.Empty;
-        var strArray = currentADSPath.Split(',');
-        for (var index = 2; index < strArray.Length; ++index) {
-          str1 += strArray[index];
-          if (index < strArray.Length - 1)
-            str1 += ",";
+        var ouPath = string.Empty;
+        var pathParts = currentADSPath.Split(',');
+        for (var index = 2; index < pathParts.Length; ++index) {
+          ouPath += pathParts[index];
+          if (index < pathParts.Length - 1)
+            ouPath += ",";
         }
 
         // Any type not listed here returns the base path without an OU prefix.
@@ -427,40 +427,33 @@ namespace FuncLib {
           case FLibOUTypes.Groups:
             // In this one branch, a space follows the comma after CN.
             if (CN.Trim().Length > 0)
-              str1 = "LDAP://OU=Groups," + CN + ", " + str1;
+              ouPath = "LDAP://OU=Groups," + CN + ", " + ouPath;
             else
-              str1 = "LDAP://OU=Groups," + str1;
+              ouPath = "LDAP://OU=Groups," + ouPath;
             break;
           case FLibOUTypes.GroupsAdministrative:
             if (CN.Trim().Length > 0)
-              str1 = "LDAP://OU=GroupsAdministrative," + CN + "," + str1;
+              ouPath = "LDAP://OU=GroupsAdministrative," + CN + "," + ouPath;
             else
-              str1 = "LDAP://OU=GroupsAdministrative," + str1;
+              ouPath = "LDAP://OU=GroupsAdministrative," + ouPath;
             break;
           case FLibOUTypes.Users:
             if (CN.Trim().Length > 0)
-              str1 = "LDAP://OU=Users," + CN + "," + str1;
+              ouPath = "LDAP://OU=Users," + CN + "," + ouPath;
             else
-              str1 = "LDAP://OU=Users," + str1;
+              ouPath = "LDAP://OU=Users," + ouPath;
             break;
           case FLibOUTypes.UsersAdministrative:
             if (CN.Trim().Length > 0)
-              str1 = "LDAP://OU=UsersAdministrative," + CN + "," + str1;
+              ouPath = "LDAP://OU=UsersAdministrative," + CN + "," + ouPath;
             else
-              str1 = "LDAP://OU=UsersAdministrative," + str1;
+              ouPath = "LDAP://OU=UsersAdministrative," + ouPath;
             break;
         }
 
-        this.m_flibProvider.Logging.LogInfo(currentMethod, new string[2]
+        this.m_flibProvider.Logging.LogInfo(currentMethod, new[] { CN, FLibOUType.ToString() }, ouPath);
 
-      {
-          CN,
-
-          FLibOUType.ToString()
-
-      }, str1);
-
-        return str1;
+        return ouPath;
       } catch (Exception ex) {
         this.m_flibProvider.Logging.LogEvent(currentMethod, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
 
@@ -470,23 +463,22 @@ namespace FuncLib {
 
     public string GetSIDByDomainUserName(string UserName) {
       RuntimeMethodHandle currentMethod = MethodBase.GetCurrentMethod().MethodHandle;
-      var s = string.Empty;
       try {
         // A null or blank user name returns an empty string without logging.
         if (UserName == null || UserName.Trim().Length == 0) {
           return string.Empty;
         }
 
-        var RootDse =
+        var dnsHostName =
             new DirectoryEntry("LDAP://rootDSE").Invoke(
                     "Get",
                     "dnsHostName")
                 .ToString();
-        var z =
+        var sid =
             new SecurityIdentifier((byte[])(new DirectorySearcher(
                                                new DirectoryEntry(
                                                    "LDAP://" +
-                                                   RootDse)) {
+                                                   dnsHostName)) {
                                                  Filter =
                                                          "(SAMAccountName=" +
                                                          EscapeLdapFilterValue(UserName) + ")",
@@ -498,25 +490,13 @@ namespace FuncLib {
                     .Properties["objectSID"]
                     .Value), 0);
 
-        this.m_flibProvider.Logging.LogInfo(currentMethod, new string[1]
+        this.m_flibProvider.Logging.LogInfo(currentMethod, new[] { UserName }, sid.Value);
 
-      {
-          UserName
-
-      }, z.Value);
-
-        s = z.Value;
-
-        return s;
-      }
-
-      catch (Exception ex)
-      {
+        return sid.Value;
+      } catch (Exception ex) {
         this.m_flibProvider.Logging.LogEvent(currentMethod, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
 
-        s = string.Empty;
-
-        return s;
+        return string.Empty;
       }
     }
 
@@ -527,29 +507,19 @@ namespace FuncLib {
     public string GetDistinguishedName(string LDAPName, FLibLDAPTypes FLibLDAPType) {
       RuntimeMethodHandle currentMethod = MethodBase.GetCurrentMethod().MethodHandle;
       try {
-        var str = string.Empty;
+        var distinguishedName = string.Empty;
         var ldapPath = this.GetLDAPPath(LDAPName, FLibLDAPType);
 
         if (ldapPath.Trim().Length > 0) {
           // The distinguished name is the path without LDAP:// and without a server/ part.
-          str = ldapPath.Substring("LDAP://".Length);
-          str = str.Substring(str.IndexOf('/') + 1).Trim();
+          distinguishedName = ldapPath.Substring("LDAP://".Length);
+          distinguishedName = distinguishedName.Substring(distinguishedName.IndexOf('/') + 1).Trim();
         }
 
-        this.m_flibProvider.Logging.LogInfo(currentMethod, new string[2]
+        this.m_flibProvider.Logging.LogInfo(currentMethod, new[] { LDAPName, FLibLDAPType.ToString() }, distinguishedName);
 
-      {
-          LDAPName,
-
-          FLibLDAPType.ToString()
-
-      }, str);
-
-        return str;
-      }
-
-      catch (Exception ex)
-      {
+        return distinguishedName;
+      } catch (Exception ex) {
         this.m_flibProvider.Logging.LogEvent(currentMethod, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
 
         return string.Empty;
@@ -566,16 +536,16 @@ namespace FuncLib {
     public string GetNetbiosDomainName(Domain domain) {
       // There is no try/catch here, so directory errors reach the caller. A null domain throws as
       // well.
-      var domainDn = new DirectoryEntry("LDAP://RootDSE");
-      var configPath =
+      var rootDse = new DirectoryEntry("LDAP://RootDSE");
+      var configurationEntry =
           new DirectoryEntry(
-              "LDAP://" + domainDn.Properties["configurationNamingContext"].Value?.ToString());
-      var current = domain.GetDirectoryEntry();
+              "LDAP://" + rootDse.Properties["configurationNamingContext"].Value?.ToString());
+      var domainEntry = domain.GetDirectoryEntry();
       var filter =
-          "(&(objectClass=crossRef)(nCName=" + current.Path.Replace("LDAP://", string.Empty)
+          "(&(objectClass=crossRef)(nCName=" + domainEntry.Path.Replace("LDAP://", string.Empty)
               .Replace(domain.Name + "/", string.Empty) + "))";
 
-      var results = new DirectorySearcher(configPath) {
+      var results = new DirectorySearcher(configurationEntry) {
         Filter = filter,
         SearchScope = SearchScope.Subtree,
         PropertiesToLoad = { "nETBIOSName" }
