@@ -57,7 +57,6 @@ namespace FuncLib
             RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
             try
             {
-                FLibComputer computer = new FLibComputer(m_flibProvider);
                 FLibWMIProvider WmiProvider = new FLibWMIProvider(m_flibProvider);
                 // A leading double backslash is removed, so "\\host" and "host" refer to the same
                 // machine. Replace removes every double backslash in the name, not just the
@@ -248,20 +247,20 @@ namespace FuncLib
                 // State and StartMode are read once before any action, so every precondition check
                 // below works from this one snapshot; a state change made elsewhere after this
                 // read is not seen.
-                FLibServiceStates serviceStates = (FLibServiceStates)FLibEnums.GetEnumValue(typeof(FLibServiceStates), FLibEnums.GetEnumDescription(typeof(FLibServiceStates), Convert.ToString(managementObject.GetPropertyValue("State"))));
-                FLibServiceStartModes serviceStartModes = (FLibServiceStartModes)FLibEnums.GetEnumValue(typeof(FLibServiceStartModes), FLibEnums.GetEnumDescription(typeof(FLibServiceStartModes), Convert.ToString(managementObject.GetPropertyValue("StartMode"))));
+                FLibServiceStates serviceState = (FLibServiceStates)FLibEnums.GetEnumValue(typeof(FLibServiceStates), FLibEnums.GetEnumDescription(typeof(FLibServiceStates), Convert.ToString(managementObject.GetPropertyValue("State"))));
+                FLibServiceStartModes serviceStartMode = (FLibServiceStartModes)FLibEnums.GetEnumValue(typeof(FLibServiceStartModes), FLibEnums.GetEnumDescription(typeof(FLibServiceStartModes), Convert.ToString(managementObject.GetPropertyValue("StartMode"))));
                 // AcceptPause and AcceptStop are only checked when the service is Running; for
                 // other states the WMI call itself decides.
-                bool Pasuable = Convert.ToBoolean(managementObject.GetPropertyValue("AcceptPause"));
-                bool Stoppable = Convert.ToBoolean(managementObject.GetPropertyValue("AcceptStop"));
+                bool pausable = Convert.ToBoolean(managementObject.GetPropertyValue("AcceptPause"));
+                bool stoppable = Convert.ToBoolean(managementObject.GetPropertyValue("AcceptStop"));
 
-                string fLibServiceAction1 = FLibEnums.GetEnumDescription(fLibServiceAction);
-                string StartMode1 = FLibEnums.GetEnumDescription(StartMode);
+                string methodName = FLibEnums.GetEnumDescription(fLibServiceAction);
+                string startModeName = FLibEnums.GetEnumDescription(StartMode);
                 // Any start mode whose description starts with "On Demand" is passed to WMI as
                 // "Manual".
-                if (StartMode1.StartsWith(@"On Demand"))
+                if (startModeName.StartsWith(@"On Demand"))
                 {
-                    StartMode1 = "Manual";
+                    startModeName = "Manual";
                 }
 
                 // Changing the start mode skips the Disabled and state checks, so it works
@@ -269,18 +268,18 @@ namespace FuncLib
                 uint returnValue;
                 if (fLibServiceAction == FLibServiceActions.ChangeStartMode)
                 {
-                    returnValue = Convert.ToUInt32(managementObject.InvokeMethod(fLibServiceAction1, new object[1] { StartMode1 }));
+                    returnValue = Convert.ToUInt32(managementObject.InvokeMethod(methodName, new object[] { startModeName }));
                 }
                 else
                 {
                     // A disabled service cannot be started here, so callers must change the
                     // startup type before they can start it; a running one can still be stopped.
-                    if (serviceStartModes == FLibServiceStartModes.Disabled && fLibServiceAction == FLibServiceActions.StartService)
+                    if (serviceStartMode == FLibServiceStartModes.Disabled && fLibServiceAction == FLibServiceActions.StartService)
                     {
                         throw new Exception(@"Service " + ServiceName + @" is $Disabled$ on " + ComputerName + @". $Service_State_Change_Failed");
                     }
 
-                    if (serviceStates == FLibServiceStates.Stopped)
+                    if (serviceState == FLibServiceStates.Stopped)
                     {
                         if (fLibServiceAction == FLibServiceActions.StopService)
                         {
@@ -295,7 +294,7 @@ namespace FuncLib
                             throw new Exception(@"Service " + ServiceName + @" is already $Stopped" + @" on " + ComputerName + @"$, $Service_Should_Be_Paused$.");
                         }
                     }
-                    if (serviceStates == FLibServiceStates.Paused)
+                    if (serviceState == FLibServiceStates.Paused)
                     {
                         if (fLibServiceAction == FLibServiceActions.PauseService)
                         {
@@ -306,13 +305,13 @@ namespace FuncLib
                             throw new Exception(@"Service " + ServiceName + @" is already $Paused" + @" on " + ComputerName + @"$, $Service_Should_Be_Stopped$.");
                         }
                     }
-                    if (serviceStates == FLibServiceStates.Running)
+                    if (serviceState == FLibServiceStates.Running)
                     {
                         if (fLibServiceAction == FLibServiceActions.StartService)
                         {
                             throw new Exception(@"Service " + ServiceName + @" is already $Running" + @" on " + ComputerName + @"$");
                         }
-                        if (fLibServiceAction == FLibServiceActions.PauseService && Pasuable == false)
+                        if (fLibServiceAction == FLibServiceActions.PauseService && pausable == false)
                         {
                             throw new Exception(@"Service " + ServiceName + @" is $Not_Designed_To_Be_Paused" + @" on " + ComputerName + ".");
                         }
@@ -320,14 +319,14 @@ namespace FuncLib
                         {
                             throw new Exception(@"Service " + ServiceName + @" is already $Running" + @" on " + ComputerName + @"$, $Service_Should_Be_Paused$");
                         }
-                        if (fLibServiceAction == FLibServiceActions.StopService && Stoppable == false)
+                        if (fLibServiceAction == FLibServiceActions.StopService && stoppable == false)
                         {
                             throw new Exception(@"Service " + ServiceName + @" is $Not_Designed_To_Be_Stopped" + @" on " + ComputerName + ".");
                         }
                     }
                     // The action's description is the WMI method name, so the enum description
                     // must match a Win32_Service method exactly.
-                    returnValue = Convert.ToUInt32(managementObject.InvokeMethod(fLibServiceAction1, null, null)["ReturnValue"]);
+                    returnValue = Convert.ToUInt32(managementObject.InvokeMethod(methodName, null, null)["ReturnValue"]);
 
 
                 }
@@ -341,7 +340,7 @@ namespace FuncLib
 
                 // Reached only after WMI accepted the request, so this log line marks a request
                 // that was taken, not a state change that has finished.
-                m_flibProvider.Logging.LogInfo(m, new object[4] { ComputerName, ServiceName, fLibServiceAction.ToString(), StartMode.ToString() }, true);
+                m_flibProvider.Logging.LogInfo(m, new object[] { ComputerName, ServiceName, fLibServiceAction.ToString(), StartMode.ToString() }, true);
 
                 return @"CompletedSuccessfully";
             }
