@@ -37,12 +37,12 @@ namespace FuncLib
         /// Decoder-Property values for 7-Zip.
         /// </summary>
         static readonly object[] properties = {
-            (Int32)(1 << 23),
-            (Int32)(2),
-            (Int32)(3),
-            (Int32)(0),
-            (Int32)(2),
-            (Int32)(128),
+            1 << 23,
+            2,
+            3,
+            0,
+            2,
+            128,
             "bt4",
             false
         };
@@ -71,10 +71,10 @@ namespace FuncLib
                 return null;
             
             //Then serialize this raw string into a byte array...
-            var outStream1 = new MemoryStream();
-            BinaryFormatter formatter2 = new BinaryFormatter();
-            formatter2.Serialize(outStream1, XMLInnerXML);
-            byte[] SerializedCompressableStringArray = outStream1.ToArray();
+            var serializedStream = new MemoryStream();
+            BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Serialize(serializedStream, XMLInnerXML);
+            byte[] SerializedCompressableStringArray = serializedStream.ToArray();
 
             //The memory stream that will be used to compress the byte array
             MemoryStream outStream = new MemoryStream();
@@ -177,11 +177,11 @@ namespace FuncLib
                 decompressDeflateStream.Flush();
                 decompressDeflateStream.Close();
                 //Then serialize this raw string into a byte array...
-                MemoryStream readStreamX = new MemoryStream(decompressedBytes);
-                readStreamX.Seek(0, SeekOrigin.Begin);
-                BinaryFormatter formatterB = new BinaryFormatter();
-                formatterB.Binder = new StringOnlyBinder(); //Only a plain string is expected here
-                string decompressedResult = (string)formatterB.Deserialize(readStreamX);
+                MemoryStream serializedStream = new MemoryStream(decompressedBytes);
+                serializedStream.Seek(0, SeekOrigin.Begin);
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new StringOnlyBinder(); //Only a plain string is expected here
+                string decompressedResult = (string)formatter.Deserialize(serializedStream);
                 decompressedxml.InnerXml = decompressedResult;
             }
             
@@ -242,12 +242,12 @@ namespace FuncLib
                 decompressDeflateStream.Flush();
                 decompressDeflateStream.Close();
                 //Then serialize this raw string into a byte array...
-                MemoryStream readStreamX = new MemoryStream(decompressedBytes);
-                readStreamX.Seek(0, SeekOrigin.Begin);
+                MemoryStream serializedStream = new MemoryStream(decompressedBytes);
+                serializedStream.Seek(0, SeekOrigin.Begin);
                 result.RemotingFormat = SerializationFormat.Binary;
-                BinaryFormatter formatterB = new BinaryFormatter();
-                formatterB.Binder = new DataSetBinder(); //Only a DataSet is expected here
-                result = (DataSet)formatterB.Deserialize(readStreamX);
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new DataSetBinder(); //Only a DataSet is expected here
+                result = (DataSet)formatter.Deserialize(serializedStream);
             }
             return result;
         }

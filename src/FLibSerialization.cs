@@ -54,10 +54,10 @@ namespace FuncLib
         /// <returns>Object deserialized.</returns>
         public static object DeserializeBinary(byte[] bytes)
         {
-            BinaryFormatter m_blBinaryFormatter = new BinaryFormatter() ;
-            MemoryStream m_memMemoryStream = new MemoryStream( bytes ) ;
+            BinaryFormatter binaryFormatter = new BinaryFormatter() ;
+            MemoryStream memoryStream = new MemoryStream( bytes ) ;
 
-            return m_blBinaryFormatter.Deserialize( m_memMemoryStream ) ;
+            return binaryFormatter.Deserialize( memoryStream ) ;
         }
 
         /// <summary>
@@ -145,12 +145,12 @@ namespace FuncLib
         /// <returns>Byte array containing the serialized object.</returns>
         public static byte[] SerializeBinary( object obj )
         {
-            BinaryFormatter m_blBinaryFormatter = new BinaryFormatter() ;
-            MemoryStream m_memMemoryStream = new MemoryStream() ;
+            BinaryFormatter binaryFormatter = new BinaryFormatter() ;
+            MemoryStream memoryStream = new MemoryStream() ;
 
-            m_blBinaryFormatter.Serialize( m_memMemoryStream, obj ) ;
+            binaryFormatter.Serialize( memoryStream, obj ) ;
 
-            return m_memMemoryStream.ToArray() ;
+            return memoryStream.ToArray() ;
         }
 
         /// <summary>
