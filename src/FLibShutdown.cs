@@ -207,43 +207,43 @@ namespace FuncLib
                 {
                     // psshutdown.exe is expected in system32 under the target's ADMIN$ share and
                     // is checked through that UNC path before PsExec starts.
-                    var psLogoffExe = @"\\" + this.m_ComputerName + @"\ADMIN$\system32\psshutdown.exe";
-                    if (!File.Exists(psLogoffExe))
+                    var psShutdownExe = @"\\" + this.m_ComputerName + @"\ADMIN$\system32\psshutdown.exe";
+                    if (!File.Exists(psShutdownExe))
                     {
-                        throw new Exception("psshutdown.exe file could not be found at '" + psLogoffExe + "'.");
+                        throw new Exception("psshutdown.exe file could not be found at '" + psShutdownExe + "'.");
                     }
 
-                    var pslogoffArgs = @"\\" + this.m_ComputerName;
+                    var psExecArgs = @"\\" + this.m_ComputerName;
 
                     if (this.PSExecInteractWithDesktop)
                     {
-                        pslogoffArgs = pslogoffArgs + " -i";
+                        psExecArgs = psExecArgs + " -i";
                     }
 
                     if (this.PSExecRunAsLocalSystem)
                     {
-                        pslogoffArgs = pslogoffArgs + " -s";
+                        psExecArgs = psExecArgs + " -s";
                     }
 
                     if (!this.PSExecWaitForTermination)
                     {
-                        pslogoffArgs = pslogoffArgs + " -d";
+                        psExecArgs = psExecArgs + " -d";
                     }
 
                     // A ProcessTimeoutSecondsSeconds of 0 leaves out "-w" and also makes the wait
                     // below end at once.
                     if (this.m_processTimeoutSeconds > 0)
                     {
-                        pslogoffArgs = pslogoffArgs + " -w " + this.m_processTimeoutSeconds.ToString();
+                        psExecArgs = psExecArgs + " -w " + this.m_processTimeoutSeconds.ToString();
                     }
 
-                    pslogoffArgs = pslogoffArgs + " \"" + psLogoffExe + "\" " + Arguments;
-                    this.m_flibProvider.Logging.LogEvent(methodHandle, "About to Logoff computer using '" + this.m_PSExecExe + "':- " + pslogoffArgs + ".", FLibErrorLevels.Information);
-                    using var p1 = Process.Start(new ProcessStartInfo()
+                    psExecArgs = psExecArgs + " \"" + psShutdownExe + "\" " + Arguments;
+                    this.m_flibProvider.Logging.LogEvent(methodHandle, "About to Logoff computer using '" + this.m_PSExecExe + "':- " + psExecArgs + ".", FLibErrorLevels.Information);
+                    using var psExecProcess = Process.Start(new ProcessStartInfo()
                     {
                         CreateNoWindow = true,
                         FileName = this.m_PSExecExe,
-                        Arguments = pslogoffArgs,
+                        Arguments = psExecArgs,
                         UseShellExecute = false,
                         RedirectStandardOutput = true,
                         RedirectStandardError = true
@@ -252,13 +252,13 @@ namespace FuncLib
                     // Standard error is read to the end before waiting, so a full error pipe
                     // cannot block the child; this read returns only once the process closes the
                     // stream, which can hold the call beyond the timeout.
-                    var r = p1.StandardError.ReadToEnd();
+                    var errorOutput = psExecProcess.StandardError.ReadToEnd();
 
                     // The timeout is in seconds and is multiplied by 1000 for WaitForExit, e.g. 10
                     // gives 10000 ms; the logged text still says "ms" beside the seconds value.
-                    if (!p1.WaitForExit(this.m_processTimeoutSeconds * 1000))
+                    if (!psExecProcess.WaitForExit(this.m_processTimeoutSeconds * 1000))
                     {
-                        p1.Kill();
+                        psExecProcess.Kill();
                         this.m_flibProvider.Logging.LogEvent(methodHandle, $"PsExec has not completed on the computer '{this.m_ComputerName}' after {this.m_processTimeoutSeconds} ms.", FLibErrorLevels.Error);
                     }
 
@@ -266,39 +266,39 @@ namespace FuncLib
                     // Output containing the success text counts as success whatever the exit code;
                     // "%COMPUTERNAME%" in PSExecSuccessStatusMessage is replaced with the target
                     // name first.
-                    flibResult = r.Contains(successMessage) ? 0 : p1.ExitCode;
+                    flibResult = errorOutput.Contains(successMessage) ? 0 : psExecProcess.ExitCode;
                     this.m_flibProvider.Logging.LogEvent(methodHandle, $"Logoff of '{this.m_ComputerName}' returned '{flibResult.ToString()}'.", flibResult == 0 ? FLibErrorLevels.Information : FLibErrorLevels.Error);
                 }
                 else
                 {
                     // The system root is read from the registry instead of being assumed; a
                     // missing key or value throws and is logged by the catch.
-                    var psExecPath = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Session Manager\\Environment", false).GetValue("SystemRoot").ToString();
-                    var psShutdownExe = Path.Combine(psExecPath, @"system32\shutdown.exe");
-                    if (!File.Exists(psShutdownExe))
+                    var systemRoot = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Session Manager\\Environment", false).GetValue("SystemRoot").ToString();
+                    var shutdownExe = Path.Combine(systemRoot, @"system32\shutdown.exe");
+                    if (!File.Exists(shutdownExe))
                     {
-                        throw new Exception("shutdown.exe file could not be found at '" + psShutdownExe + "'.");
+                        throw new Exception("shutdown.exe file could not be found at '" + shutdownExe + "'.");
                     }
 
-                    this.m_flibProvider.Logging.LogEvent(methodHandle, $"About to use '{psShutdownExe}' {Arguments}.", FLibErrorLevels.Information);
-                    using var psExecProcess = System.Diagnostics.Process.Start(new ProcessStartInfo()
+                    this.m_flibProvider.Logging.LogEvent(methodHandle, $"About to use '{shutdownExe}' {Arguments}.", FLibErrorLevels.Information);
+                    using var shutdownProcess = System.Diagnostics.Process.Start(new ProcessStartInfo()
                     {
-                        FileName = psShutdownExe,
+                        FileName = shutdownExe,
                         Arguments = Arguments,
                         WindowStyle = ProcessWindowStyle.Hidden
                     });
 
                     // Process.Start can return null when no new process is started, leaving the
                     // result at int.MinValue.
-                    if (psExecProcess != null)
+                    if (shutdownProcess != null)
                     {
-                        if (!psExecProcess.WaitForExit(this.m_processTimeoutSeconds * 1000))
+                        if (!shutdownProcess.WaitForExit(this.m_processTimeoutSeconds * 1000))
                         {
-                            psExecProcess.Kill();
+                            shutdownProcess.Kill();
                             this.m_flibProvider.Logging.LogEvent(methodHandle, $"Shutdown has not completed on the computer '{this.m_ComputerName}' after {this.m_processTimeoutSeconds} ms.", FLibErrorLevels.Error);
                         }
 
-                        flibResult = psExecProcess.ExitCode;
+                        flibResult = shutdownProcess.ExitCode;
                     }
                     else
                     {
