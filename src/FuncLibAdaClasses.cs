@@ -401,8 +401,8 @@ namespace FuncLib
 				Thread.Sleep(Milliseconds);
 				return;
 			}
-			int num = Milliseconds % 1000;
-			for (int i = 0; i < (Milliseconds - num) / 1000; i++)
+			int remainder = Milliseconds % 1000;
+			for (int i = 0; i < (Milliseconds - remainder) / 1000; i++)
 			{
 				Thread.Sleep(1000);
 				if (stopBoolean)
@@ -410,9 +410,9 @@ namespace FuncLib
 					return;
 				}
 			}
-			if (num > 0 && !stopBoolean)
+			if (remainder > 0 && !stopBoolean)
 			{
-				Thread.Sleep(num);
+				Thread.Sleep(remainder);
 			}
 		}
 	}
@@ -494,7 +494,7 @@ namespace FuncLib
 		public string[] EnumRegistryValueNames(string Hive, string RegistryPath)
 		{
 			// Stays empty on failure. A key with no values may still yield null from sNames.
-			string[] array = new string[0];
+			string[] valueNames = new string[0];
 			uint registryHive = GetRegistryHive(Hive);
 			ManagementBaseObject methodParameters = m_stdRegProv.GetMethodParameters("EnumValues");
 			methodParameters["hDefKey"] = registryHive;
@@ -502,16 +502,16 @@ namespace FuncLib
 			ManagementBaseObject managementBaseObject = m_stdRegProv.InvokeMethod("EnumValues", methodParameters, null);
 			if (managementBaseObject != null && (uint)managementBaseObject["ReturnValue"] == 0)
 			{
-				array = (string[])managementBaseObject["sNames"];
+				valueNames = (string[])managementBaseObject["sNames"];
 			}
-			return array;
+			return valueNames;
 		}
 
 		/// <summary>
 		/// Accepts STRING, DWORD, QWORD, BINARY and EXPANDED_STRING, in any case; anything else throws. A
 		/// null type throws from ToUpper.
 		/// </summary>
-		private static string GetGetInvokeMethodName(string RegistryValueType)
+		private static string GetValueMethodName(string RegistryValueType)
 		{
 			RegistryValueType = RegistryValueType.ToUpper();
 			string result = string.Empty;
@@ -582,12 +582,12 @@ namespace FuncLib
 			string result = string.Empty;
 			uint registryHive = GetRegistryHive(Hive);
 			RegistryValueType = RegistryValueType.ToUpper();
-			string getGetInvokeMethodName = GetGetInvokeMethodName(RegistryValueType);
-			ManagementBaseObject methodParameters = m_stdRegProv.GetMethodParameters(getGetInvokeMethodName);
+			string methodName = GetValueMethodName(RegistryValueType);
+			ManagementBaseObject methodParameters = m_stdRegProv.GetMethodParameters(methodName);
 			methodParameters["hDefKey"] = registryHive;
 			methodParameters["sSubKeyName"] = RegistryPath;
 			methodParameters["sValueName"] = RegistryValueName;
-			ManagementBaseObject managementBaseObject = m_stdRegProv.InvokeMethod(getGetInvokeMethodName, methodParameters, null);
+			ManagementBaseObject managementBaseObject = m_stdRegProv.InvokeMethod(methodName, methodParameters, null);
 			if (managementBaseObject != null && (uint)managementBaseObject["ReturnValue"] == 0)
 			{
 				if (RegistryValueType == "STRING" || RegistryValueType == "EXPANDED_STRING")
@@ -625,8 +625,8 @@ namespace FuncLib
 			uint registryHive = GetRegistryHive(Hive);
 			RegistryValueType = RegistryValueType.ToUpper();
 			// The Set method of a type is its Get method's name with Set in place of Get.
-			string getGetInvokeMethodName = "Set" + GetGetInvokeMethodName(RegistryValueType).Substring(3);
-			ManagementBaseObject methodParameters = m_stdRegProv.GetMethodParameters(getGetInvokeMethodName);
+			string methodName = "Set" + GetValueMethodName(RegistryValueType).Substring(3);
+			ManagementBaseObject methodParameters = m_stdRegProv.GetMethodParameters(methodName);
 			methodParameters["hDefKey"] = registryHive;
 			methodParameters["sSubKeyName"] = RegistryPath;
 			methodParameters["sValueName"] = RegistryValueName;
@@ -644,7 +644,7 @@ namespace FuncLib
 			{
 				methodParameters["sValue"] = RegistryValue;
 			}
-			ManagementBaseObject managementBaseObject = m_stdRegProv.InvokeMethod(getGetInvokeMethodName, methodParameters, null);
+			ManagementBaseObject managementBaseObject = m_stdRegProv.InvokeMethod(methodName, methodParameters, null);
 			if (managementBaseObject != null && (uint)managementBaseObject["ReturnValue"] == 0)
 			{
 				result = true;
