@@ -144,7 +144,7 @@ namespace FuncLib
         /// <returns>Indicates whether the operation was successful.</returns>
         public bool AddRecipient( string Recipient )
         {
-            RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
             try
             {
@@ -158,7 +158,7 @@ namespace FuncLib
             }
             catch ( Exception ex )
             {
-                m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+                m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
                 return false ;
             }
@@ -187,7 +187,7 @@ namespace FuncLib
         /// <returns>Indicates whether the operation was successful.</returns>
 		public bool Send()
 		{
-			RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+			RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
             try
             {
@@ -230,7 +230,7 @@ namespace FuncLib
             }
             catch ( Exception ex )
             {
-                m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+                m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
                 return false ;
             }

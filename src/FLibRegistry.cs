@@ -43,7 +43,7 @@ namespace FuncLib
 			RegistryView TargetRegistryView = RegistryView.Default
 		)
         {
-            RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
 			try
 			{
@@ -80,7 +80,7 @@ namespace FuncLib
 			}
 			catch ( Exception ex )
             {
-                m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+                m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
                 return false ;
             }
@@ -105,7 +105,7 @@ namespace FuncLib
 			RegistryView registryView = RegistryView.Default
 		)
 		{
-			RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+			RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 			try
 			{
 				RegistryKey registryKey = GetRegistryKey(
@@ -144,7 +144,7 @@ namespace FuncLib
 			}
 			catch ( Exception ex )
 			{
-				m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+				m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
 				return null;
 			}
@@ -171,7 +171,7 @@ namespace FuncLib
 			RegistryView registryView = RegistryView.Default
 		)
 		{
-			RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+			RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
 			RegistryKey registryKey = null;
 
@@ -204,7 +204,7 @@ namespace FuncLib
 			}
 			catch ( Exception ex )
 			{
-				m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+				m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
 				return null;
 			}
@@ -249,7 +249,7 @@ namespace FuncLib
 			RegistryView registryView = RegistryView.Default
 		)
 		{
-			RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+			RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
 			string s_Value = string.Empty;
 
@@ -280,7 +280,7 @@ namespace FuncLib
 			}
 			catch ( Exception ex )
 			{
-				m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+				m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
 				s_Value = string.Empty;
 			}
@@ -331,7 +331,7 @@ namespace FuncLib
 			RegistryView registryView = RegistryView.Default
 		)
         {
-            RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
 			try
 			{
@@ -348,7 +348,7 @@ namespace FuncLib
 			}
 			catch ( Exception ex)
 			{
-                m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+                m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
                 return RegistryValueKind.Unknown;
 			}
@@ -426,7 +426,7 @@ namespace FuncLib
 			RegistryView registryView = RegistryView.Default
 		)
 		{
-			RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+			RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
 			try
 			{
@@ -442,7 +442,7 @@ namespace FuncLib
 			}
 			catch ( Exception ex )
 			{
-				m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+				m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
 				return false ;
 			}
@@ -487,7 +487,7 @@ namespace FuncLib
 			RegistryView registryView = RegistryView.Default
 		)
 		{
-			RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+			RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
 			try
 			{
@@ -508,7 +508,7 @@ namespace FuncLib
 			}
 			catch ( Exception ex )
 			{
-				m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+				m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
 				return false ;
 			}
@@ -568,7 +568,7 @@ namespace FuncLib
 			RegistryView registryView = RegistryView.Default
 		)
 		{
-			RuntimeMethodHandle m_MethodBase = MethodBase.GetCurrentMethod().MethodHandle;
+			RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
 			bool success = false ;
 
@@ -596,7 +596,7 @@ namespace FuncLib
 			}
 			catch ( Exception ex )
 			{
-				m_flibProvider.Logging.LogEvent( m_MethodBase, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
+				m_flibProvider.Logging.LogEvent( methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error ) ;
 
 				success = false ;
 			}

@@ -48,7 +48,7 @@ namespace FuncLib
         {
             // CheckSqlQuery: the handle identifies this method in the log entry written on
             // failure.
-            RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
             this.FLibSQLException = null;
 
             try
@@ -73,7 +73,7 @@ namespace FuncLib
             catch (Exception ex)
             {
                 this.FLibSQLException = ex;
-                m_flibProvider.Logging.LogEvent(m, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
                 return ex;
             }
         }
@@ -118,7 +118,7 @@ namespace FuncLib
         /// </summary>
         public int ExecuteCommand(string SqlCmd, string SqlConnectionString, int SqlTimeout, bool UseTransaction)
         {
-            RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
             this.FLibSQLException = null;
             int cmdOutcome = -1;
 
@@ -152,13 +152,13 @@ namespace FuncLib
                             // FLibSQLException with the rollback error and the original error is
                             // lost from that field, though it was already stored before Rollback.
                             transaction.Rollback();
-                            m_flibProvider.Logging.LogEvent(m, commandRelatedException.Message, commandRelatedException.StackTrace, FLibErrorLevels.Error);
+                            m_flibProvider.Logging.LogEvent(methodHandle, commandRelatedException.Message, commandRelatedException.StackTrace, FLibErrorLevels.Error);
                         }
                     }
                     catch (Exception ex)
                     {
                         this.FLibSQLException = ex;
-                        m_flibProvider.Logging.LogEvent(m, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                        m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
                     }
                 }
             }
@@ -179,7 +179,7 @@ namespace FuncLib
                 catch (Exception ex)
                 {
                     this.FLibSQLException = ex;
-                    m_flibProvider.Logging.LogEvent(m, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                    m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
                 }
             }
 
@@ -187,7 +187,7 @@ namespace FuncLib
             // is set.
             if (this.LogSqlQueries)
             {
-                m_flibProvider.Logging.LogEvent(m, SqlCmd, FLibErrorLevels.Information);
+                m_flibProvider.Logging.LogEvent(methodHandle, SqlCmd, FLibErrorLevels.Information);
             }
 
             return cmdOutcome;
@@ -199,7 +199,7 @@ namespace FuncLib
         /// </summary>
         public int ExecuteCommand(string SqlCmd, string SqlConnectionString, int SqlTimeout, bool UseTransaction, out string Messages)
         {
-            RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
             this.FLibSQLException = null;
             int cmdOutcome = -1;
             // The buffer is a field, so concurrent calls on one instance share it and can mix or
@@ -236,13 +236,13 @@ namespace FuncLib
                         {
                             this.FLibSQLException = commandRelatedException;
                             transaction.Rollback();
-                            m_flibProvider.Logging.LogEvent(m, commandRelatedException.Message, commandRelatedException.StackTrace, FLibErrorLevels.Error);
+                            m_flibProvider.Logging.LogEvent(methodHandle, commandRelatedException.Message, commandRelatedException.StackTrace, FLibErrorLevels.Error);
                         }
                     }
                     catch (Exception ex)
                     {
                         this.FLibSQLException = ex;
-                        m_flibProvider.Logging.LogEvent(m, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                        m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
                     }
                 }
             }
@@ -265,13 +265,13 @@ namespace FuncLib
                 catch (Exception ex)
                 {
                     this.FLibSQLException = ex;
-                    m_flibProvider.Logging.LogEvent(m, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                    m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
                 }
             }
 
             if (this.LogSqlQueries)
             {
-                m_flibProvider.Logging.LogEvent(m, SqlCmd, FLibErrorLevels.Information);
+                m_flibProvider.Logging.LogEvent(methodHandle, SqlCmd, FLibErrorLevels.Information);
             }
 
             Messages = m_Messages;
@@ -347,7 +347,7 @@ namespace FuncLib
         /// <returns></returns>
         public DataSet GetDataSet(string SqlQuery, string SqlConnectionString, int SqlTimeout)
         {
-            RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
             this.FLibSQLException = null;
             DataSet ds = new DataSet();
 
@@ -369,7 +369,7 @@ namespace FuncLib
             catch (Exception ex)
             {
                 this.FLibSQLException = ex;
-                m_flibProvider.Logging.LogEvent(m, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
             }
             finally
             {
@@ -377,7 +377,7 @@ namespace FuncLib
                 // an exception.
                 if (this.LogSqlQueries)
                 {
-                    m_flibProvider.Logging.LogEvent(m, SqlQuery, FLibErrorLevels.Information);
+                    m_flibProvider.Logging.LogEvent(methodHandle, SqlQuery, FLibErrorLevels.Information);
                 }
             }
 
@@ -404,7 +404,7 @@ namespace FuncLib
         /// <returns></returns>
         public DataTable GetDataTable(string SqlQuery, string SqlConnectionString, int SqlTimeout)
         {
-            RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
             this.FLibSQLException = null;
             DataTable dt = new DataTable();
 
@@ -414,7 +414,7 @@ namespace FuncLib
                 // through GetDataSet is logged twice when LogSqlQueries is set.
                 if (this.LogSqlQueries)
                 {
-                    m_flibProvider.Logging.LogEvent(m, SqlQuery, FLibErrorLevels.Information);
+                    m_flibProvider.Logging.LogEvent(methodHandle, SqlQuery, FLibErrorLevels.Information);
                 }
 
                 using (SqlConnection sqlConnection = new SqlConnection(SqlConnectionString))
@@ -429,7 +429,7 @@ namespace FuncLib
             catch (Exception ex)
             {
                 this.FLibSQLException = ex;
-                m_flibProvider.Logging.LogEvent(m, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
             }
 
             return dt;
@@ -510,7 +510,7 @@ namespace FuncLib
         /// <returns></returns>
         public string GetSqlStringValue(string SqlQuery, string SqlConnectionString, int SqlTimeout)
         {
-            RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
             this.FLibSQLException = null;
             string resultString = string.Empty;
 
@@ -537,13 +537,13 @@ namespace FuncLib
             catch (Exception ex)
             {
                 this.FLibSQLException = ex;
-                m_flibProvider.Logging.LogEvent(m, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
             }
             finally
             {
                 if (this.LogSqlQueries)
                 {
-                    m_flibProvider.Logging.LogEvent(m, SqlQuery, FLibErrorLevels.Information);
+                    m_flibProvider.Logging.LogEvent(methodHandle, SqlQuery, FLibErrorLevels.Information);
                 }
             }
 
@@ -772,7 +772,7 @@ namespace FuncLib
             /// <returns></returns>
             public string Get()
             {
-                RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+                RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
                 // Returns null, not an empty string, when no columns were added, whatever the
                 // statement type.
@@ -918,7 +918,7 @@ namespace FuncLib
 
                 if (m_flibProvider != null && this.LogSqlQueries)
                 {
-                    m_flibProvider.Logging.LogEvent(m, stringBuilder.ToString(), FLibErrorLevels.Information);
+                    m_flibProvider.Logging.LogEvent(methodHandle, stringBuilder.ToString(), FLibErrorLevels.Information);
                 }
 
                 return stringBuilder.ToString();

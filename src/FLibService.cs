@@ -54,7 +54,7 @@ namespace FuncLib
         /// <returns>The current state of the service</returns>
         public FLibServiceStates State(string ComputerName, string ServiceName)
         {
-            RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
             try
             {
                 FLibWMIProvider WmiProvider = new FLibWMIProvider(m_flibProvider);
@@ -93,7 +93,7 @@ namespace FuncLib
 
 
                 string state = Convert.ToString(managementObject.GetPropertyValue("State"));
-                m_flibProvider.Logging.LogInfo(m, new object[] { ComputerName }, state);
+                m_flibProvider.Logging.LogInfo(methodHandle, new object[] { ComputerName }, state);
 
                 // The two pending states are matched by their WMI text before the general lookup
                 // below handles the rest.
@@ -111,7 +111,7 @@ namespace FuncLib
             }
             catch (Exception exc)
             {
-                m_flibProvider.Logging.LogEvent(m, exc.Message, exc.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, exc.Message, exc.StackTrace, FLibErrorLevels.Error);
                 return FLibServiceStates.UNDEFINED;
             }
         }
@@ -197,7 +197,7 @@ namespace FuncLib
         /// </summary>
         public string ManageService(string ComputerName, string ServiceName, FLibServiceActions fLibServiceAction, FLibServiceStartModes StartMode)
         {
-            RuntimeMethodHandle m = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
             try
             {
                 FLibComputer computer = new FLibComputer(m_flibProvider);
@@ -340,13 +340,13 @@ namespace FuncLib
 
                 // Reached only after WMI accepted the request, so this log line marks a request
                 // that was taken, not a state change that has finished.
-                m_flibProvider.Logging.LogInfo(m, new object[] { ComputerName, ServiceName, fLibServiceAction.ToString(), StartMode.ToString() }, true);
+                m_flibProvider.Logging.LogInfo(methodHandle, new object[] { ComputerName, ServiceName, fLibServiceAction.ToString(), StartMode.ToString() }, true);
 
                 return @"CompletedSuccessfully";
             }
             catch (Exception exc)
             {
-                m_flibProvider.Logging.LogEvent(m, exc.Message, exc.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, exc.Message, exc.StackTrace, FLibErrorLevels.Error);
                 return exc.Message;
             }
         }

@@ -241,7 +241,7 @@ namespace FuncLib
         public bool RunPowerShellScript(List<string> ParameterList = null)
         {
             //Get the handle of the current method
-            RuntimeMethodHandle cmi = MethodInfo.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodInfo.GetCurrentMethod().MethodHandle;
 
             Runspace remoteRunspace = null;
 
@@ -303,7 +303,7 @@ namespace FuncLib
             catch (Exception ex)
             {
                 this.Exception = ex;
-                m_flibProvider.Logging.LogEvent(cmi, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
                 return false;
             }
             finally
@@ -467,7 +467,7 @@ namespace FuncLib
         public string GetScriptResultString()
         {
             //Get the handle of the current method
-            RuntimeMethodHandle cmi = MethodInfo.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodInfo.GetCurrentMethod().MethodHandle;
 
             try
             {
@@ -476,7 +476,7 @@ namespace FuncLib
             }
             catch (Exception ex)
             {
-                m_flibProvider.Logging.LogEvent(cmi, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
                 this.Exception = ex;
             }
             return string.Empty;

@@ -76,7 +76,7 @@ namespace FuncLib
         // http://msdn.microsoft.com/en-us/library/ms229715.aspx
         public bool UploadFile(string FTPAddress, string FilePath, string UserName = null, string Password = null)
         {
-            RuntimeMethodHandle m_msIdentifyingNumber = MethodBase.GetCurrentMethod().MethodHandle;
+            RuntimeMethodHandle methodHandle = MethodBase.GetCurrentMethod().MethodHandle;
 
             try
             {
@@ -114,7 +114,7 @@ namespace FuncLib
             catch (Exception ex)
             {
                 // Errors are logged and reported as false instead of being thrown.
-                m_flibProvider.Logging.LogEvent(m_msIdentifyingNumber, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
+                m_flibProvider.Logging.LogEvent(methodHandle, ex.Message, ex.StackTrace, FLibErrorLevels.Error);
                 return false;
             }
         }
@@ -523,14 +523,14 @@ namespace FuncLib
             try
             {
                 if ((byteString.Length % 2) != 0) { throw new Exception(); }
-                var r = new byte[byteString.Length / 2];
-                // Steps by two characters; r[i / 2] maps each pair to one byte, e.g. "FF00" gives
+                var bytes = new byte[byteString.Length / 2];
+                // Steps by two characters; bytes[i / 2] maps each pair to one byte, e.g. "FF00" gives
                 // {255, 0}.
                 for (int i = 0; i < byteString.Length; i += 2)
                 {
-                    r[i / 2] = byte.Parse(byteString.Substring(i, 2), NumberStyles.HexNumber);
+                    bytes[i / 2] = byte.Parse(byteString.Substring(i, 2), NumberStyles.HexNumber);
                 }
-                return r;
+                return bytes;
             }
             catch
             {
@@ -560,12 +560,12 @@ namespace FuncLib
         public static string StringToMD5String(this string stringValue)
         {
             if (!FLibValidation.IsString(stringValue)) { return string.Empty; }
-            MD5CryptoServiceProvider p = new MD5CryptoServiceProvider();
+            MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             // Encoding.Default is the system ANSI code page, so the hash of non-ASCII text depends
             // on the machine's locale.
             byte[] md5Data = ASCIIEncoding.Default.GetBytes(stringValue);
             // Result is 32 uppercase hex digits.
-            return BitConverter.ToString(p.ComputeHash(md5Data)).Replace("-", null);
+            return BitConverter.ToString(md5.ComputeHash(md5Data)).Replace("-", null);
         }
 
         public static string StringToSortedMD5String(this string stringValue)
@@ -600,20 +600,20 @@ namespace FuncLib
 
         public string ParseHtml(TidyNet.Tidy tidy, string html, out int Errors, out int Warnings)
         {
-            TidyNet.TidyMessageCollection m_msgs = new TidyNet.TidyMessageCollection();
+            TidyNet.TidyMessageCollection messages = new TidyNet.TidyMessageCollection();
             MemoryStream input_doc = new MemoryStream();
             MemoryStream output_doc = new MemoryStream();
 
-            byte[] p = System.Text.Encoding.UTF8.GetBytes(html);
-            input_doc.Write(p, 0, p.Length);
+            byte[] htmlBytes = System.Text.Encoding.UTF8.GetBytes(html);
+            input_doc.Write(htmlBytes, 0, htmlBytes.Length);
             // Rewind after writing, or Parse would start reading at the end of the stream and see
             // no input.
             input_doc.Position = 0;
-            tidy.Parse(input_doc, output_doc, m_msgs);
+            tidy.Parse(input_doc, output_doc, messages);
             string sResult = System.Text.Encoding.UTF8.GetString(output_doc.ToArray());
 
-            Errors = m_msgs.Errors;
-            Warnings = m_msgs.Warnings;
+            Errors = messages.Errors;
+            Warnings = messages.Warnings;
             // When Tidy reports any error the cleaned output is dropped and the caller gets the
             // original html back unchanged; warnings alone keep the cleaned result.
             if (Errors != 0) { sResult = html; }
