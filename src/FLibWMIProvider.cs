@@ -491,9 +491,7 @@ namespace FuncLib
                 // WMI's column order.
                 if (dt.Columns.Count > 0 && dt.Rows.Count > 0 && !WMIQuery.ToUpper().StartsWith(Resources.LangResources.WMI_WorkaroundImplibrary))
                 {
-                    // The fixed offset of 7 is counted from where the WMI_Select text starts and
-                    // has to stay in step with that resource text.
-                    string selectQuery = WMIQuery.Substring(WMIQuery.ToUpper().IndexOf(Resources.LangResources.WMI_Select) + 7);
+                    string selectQuery = WMIQuery.Substring(WMIQuery.ToUpper().IndexOf(Resources.LangResources.WMI_Select) + Resources.LangResources.WMI_Select.Length);
                     selectQuery = selectQuery.Substring(0, selectQuery.ToUpper().IndexOf(Resources.LangResources.WMI_From));
                     string[] selectQuerySplitted = selectQuery.Split(',');
                     for (int i = 0; i < selectQuerySplitted.GetLength(0); i++)
@@ -605,8 +603,8 @@ namespace FuncLib
             EnumOptions.EnumerateDeep = false;
 
             ObjectQuery Query = new ObjectQuery(WMIQuery);
-            ManagementObjectSearcher OS = new ManagementObjectSearcher(this.CurrentManagementScope, Query, EnumOptions);
-            return OS.Get();
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher(this.CurrentManagementScope, Query, EnumOptions);
+            return searcher.Get();
         }
 
         /// <summary>
