@@ -60,10 +60,10 @@ namespace FuncLib
 					availableGroups = availableGroups.Substring(0, availableGroups.Length - 1);
 				}
 
-				using DirectoryEntry PDC = new DirectoryEntry("WinNT://" + Environment.MachineName + "/" + LocalGroupName + ", group");
+				using DirectoryEntry localGroup = new DirectoryEntry("WinNT://" + Environment.MachineName + "/" + LocalGroupName + ", group");
 				// The member is the domain's user: WinNT://DOMAIN/user.
-				PDC.Invoke("Add", new object[] {"WinNT://" + strDomainName + "/" + UserName + ",user"});
-				PDC.CommitChanges();
+				localGroup.Invoke("Add", new object[] {"WinNT://" + strDomainName + "/" + UserName + ",user"});
+				localGroup.CommitChanges();
 
 				m_flibProvider.Logging.LogInfo(methodHandle, new string[] {UserName, LocalGroupName}, true);
 
