@@ -116,8 +116,7 @@ namespace FuncLib {
         {
             // The low 30 bits hold the event id; the severity bits above them are dropped, also
             // from an id read as a signed 32-bit value. Example: 0x40000005 and 0xC0000005 give 5.
-            int pid = (int)(instanceID & 0x3FFFFFFF);
-            return pid;
+            return (int)(instanceID & 0x3FFFFFFF);
         }
         #endregion
 

@@ -95,19 +95,19 @@ namespace FuncLib
 
             // FunctionName is joined into the regex pattern without escaping, so any regex
             // metacharacters in it take effect as pattern syntax. Matching ignores case.
-            MatchCollection testEX = Regex.Matches(
+            MatchCollection matches = Regex.Matches(
                                         StringValue,
                                         FunctionName + UNCHAIN.Base48k.NjBkLj0j,
                                         RegexOptions.IgnoreCase);
 
             // The list is created only when at least one match exists. Callers of the out overload
             // must expect null when the function name is absent.
-            if (testEX.Count > 0)
+            if (matches.Count > 0)
             {
                 ExcludedParamList = new List<string>();
             }
 
-            foreach (Match m in testEX)
+            foreach (Match m in matches)
             {
                 // This skips the function name plus one character, the opening parenthesis.
                 // TrimEnd then removes every trailing ')', not just one. For example,
@@ -214,11 +214,11 @@ namespace FuncLib
                 strCompName = strCompName.Split(new char[] { '.' })[0];
             }
 
-            FLibLDAP flibLDAPMatch = new FLibLDAP(flibProvider);
+            FLibLDAP flibLDAP = new FLibLDAP(flibProvider);
 
             // The domain lookup is done through FLibLDAP using the given provider. An empty or
             // invalid result selects the authority form without a domain.
-            string strBaseDomainName = flibLDAPMatch.GetNT4DomainName(strCompName);
+            string strBaseDomainName = flibLDAP.GetNT4DomainName(strCompName);
 
             if (FLibValidation.IsString(strBaseDomainName))
             {
@@ -293,13 +293,9 @@ namespace FuncLib
         /// <returns>EventID from the instance id.</returns>
         public static int GetEventID(long instanceID)
         {
-            int rtnInt;
-
             // Only the low 30 bits of the instance id hold the event id, also of an id read as a
             // signed 32-bit value.
-            rtnInt = (int)(instanceID & 1073741823L);
-
-            return rtnInt;
+            return (int)(instanceID & 1073741823L);
         }
 
         /// <summary>
